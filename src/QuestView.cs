@@ -49,7 +49,7 @@ public class QuestView : MonoBehaviour
             blinkTimer -= Time.deltaTime;
 
             if (blinkTimer <= 0) {
-                openCloseQuestPanel.targetGraphic.sprite = openCloseQuestPanel.targetGraphic.sprite == notificationOn ? notificationOff : notificationOn;
+                openCloseQuestPanel.image.sprite = openCloseQuestPanel.image.sprite == notificationOn ? notificationOff : notificationOn;
                 blinkTimer = blinkTotal;
             }
         }
@@ -107,11 +107,11 @@ public class QuestView : MonoBehaviour
         
         if (flag) {
             blinkTimer = blinkTotal;
-            openCloseQuestPanel.targetGraphic.sprite = notificationOn;
+            openCloseQuestPanel.image.sprite = notificationOn;
         }
         else {
             blinkTimer = 0;
-            openCloseQuestPanel.targetGraphic.sprite = notificationOff;
+            openCloseQuestPanel.image.sprite = notificationOff;
         }
     }
 

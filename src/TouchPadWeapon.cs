@@ -116,7 +116,7 @@ public class TouchPadWeapon : MonoBehaviour {
 			  // Shake and clamp rayCasterPosition
 			  Vector3 v3Pos = rayCasterTrans.localPosition;
 
-			  if (gameMode.currentWeapon.typeWeapon == GunScript.WeaponType.Laser)
+			  if (gameMode.currentWeapon.typeWeapon == Weapon.TypeWeapon.Laser)
 			  {
 				  v3Pos += V3Rand * Mathf.Clamp(gameMode.triggerPush.Value, 0.5f, 1f);
 			  }

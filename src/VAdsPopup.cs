@@ -16,6 +16,12 @@ public class VAdsPopup : MonoBehaviour
     public static CompositeDisposable disPopup = new CompositeDisposable();
     public static bool isOpen;
 
+    public static class Type
+    {
+        public const int DefaultOffer = 0;
+        public const int ForCoin = 1;
+    }
+
     public static void Init(int num = 3, int reward = 0, int cost = 0, int coin = 0)
     {
         VAdsPopup[] AllObjects = Resources.FindObjectsOfTypeAll<VAdsPopup>();
@@ -68,6 +74,18 @@ public class VAdsPopup : MonoBehaviour
         isOpen = false;
         Time.timeScale = tempTimeScale;
         gameObject.SetActive(false);
+    }
+
+    public void BtnOk()
+    {
+        VSound.Click();
+        if (typePopup == 2)
+        {
+            eventOk.OnNext(true);
+            return;
+        }
+        getResult.Take(1).Where(x => x == Ads.ShowResult.Finished).Subscribe(_ => eventOk.OnNext(true)).AddTo(disPopup);
+        AdmobController.Instance.ShowRewarded(getResult);
     }
 
     public void BtnNo()

@@ -18,7 +18,8 @@ public class Weapon : MonoBehaviour
     {
         pistol,
         smg,
-        rifl
+        rifl,
+        Laser
     }
 
     [Header("Настройки")] public int ammo;

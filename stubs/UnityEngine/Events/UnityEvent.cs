@@ -1,0 +1,40 @@
+// Stand-in for Unity's UnityEvent and UnityAction (UnityEngine.Events): runtime listeners, invoked in order.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+
+	public delegate void UnityAction<T0>(T0 arg0);
+
+	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+	[Serializable]
+	public class UnityEvent
+	{
+		[NonSerialized] readonly List<UnityAction> listeners = new List<UnityAction>();
+
+		public void AddListener(UnityAction call)
+		{
+			listeners.Add(call);
+		}
+
+		public void RemoveListener(UnityAction call)
+		{
+			listeners.Remove(call);
+		}
+
+		public void RemoveAllListeners()
+		{
+			listeners.Clear();
+		}
+
+		public void Invoke()
+		{
+			foreach (var l in listeners.ToArray())
+				l();
+		}
+	}
+
+}

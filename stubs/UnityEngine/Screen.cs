@@ -1,0 +1,29 @@
+// Stand-in for Unity's Screen (UnityEngine): a fixed-size screen, 1280x720 at 160 dpi unless the player sets it.
+namespace UnityEngine
+{
+	public static class Screen
+	{
+		public static int width { get; private set; } = 1280;
+		public static int height { get; private set; } = 720;
+		public static float dpi { get; private set; } = 160f;
+
+		public static void SetResolution(int width, int height, bool fullscreen)
+		{
+			Screen.width = width;
+			Screen.height = height;
+		}
+
+		// Stub-only.
+		public static void SetDpi(float dpi)
+		{
+			Screen.dpi = dpi;
+		}
+
+		internal static void ResetState()
+		{
+			width = 1280;
+			height = 720;
+			dpi = 160f;
+		}
+	}
+}

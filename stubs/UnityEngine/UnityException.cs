@@ -1,0 +1,12 @@
+// Stand-in for Unity's UnityException (UnityEngine).
+using System;
+
+namespace UnityEngine
+{
+	public class UnityException : Exception
+	{
+		public UnityException(string message) : base(message)
+		{
+		}
+	}
+}
