@@ -54,7 +54,7 @@ public class TouchPad : MonoBehaviour {
 	[HideInInspector] public float rotYAxis = 0.0f; //Rotation around Yaxis (Vertical)
 	[HideInInspector] public float rotXAxis = 0.0f; //Rotation around Xaxis (Horizontal) 
 	public CompositeDisposable disTimer;
-	public CompositeDisposable dis;
+	public CompositeDisposable dis = new CompositeDisposable ();
 
 	float dragTime;
 	Tween inertiaTween;
@@ -64,7 +64,6 @@ public class TouchPad : MonoBehaviour {
 
 	void Start () {
 		disTimer = new CompositeDisposable ();
-		dis = new CompositeDisposable ();
 
 		distance = defaultZoom;
 		currentPosV2 = new Vector2[2];

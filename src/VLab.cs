@@ -76,7 +76,7 @@ public class VLab
                 return Mathf.Floor(time / 60).ToString("00") + ":" + ((int) time % 60).ToString("00");
             case 2:
                 return Mathf.Floor(time / 60).ToString("00") + ":" + ((int) time % 60).ToString("00") + ":" +
-                       (time % 1 * 100).ToString("00");
+                       Mathf.Floor(time % 1 * 100).ToString("00");
         }
 
         return time.ToString();

@@ -124,13 +124,14 @@ public class UtilityTests
 	}
 
 	[Theory]
-	[InlineData(0, "126")]
-	[InlineData(1, "02:05")]
-	[InlineData(2, "02:05:70")]
-	[InlineData(3, "125.7")]
-	public void TimeStringFormatsByParts(int kol, string expected)
+	[InlineData(125.7f, 0, "126")]
+	[InlineData(125.7f, 1, "02:05")]
+	[InlineData(125.7f, 2, "02:05:70")]
+	[InlineData(59.996f, 2, "00:59:99")]
+	[InlineData(125.7f, 3, "125.7")]
+	public void TimeStringFormatsByParts(float time, int kol, string expected)
 	{
-		Assert.Equal(expected, VLab.timeString(125.7f, kol).Replace(',', '.'));
+		Assert.Equal(expected, VLab.timeString(time, kol).Replace(',', '.'));
 	}
 
 	[Fact]
@@ -285,12 +286,16 @@ public class UtilityTests
 		var log = new ConcurrentQueue<string>();
 		var sw = Stopwatch.StartNew();
 		long firstWait = 0, secondRun = 0;
+		// xunit waits for every async void call made under its context, and Repeat never ends: call it outside.
+		var context = SynchronizationContext.Current;
+		SynchronizationContext.SetSynchronizationContext(null);
 		AsyncUtility.Repeat(() =>
 		{
 			log.Enqueue("a");
 			if (log.Count == 3) secondRun = sw.ElapsedMilliseconds;
 			if (log.Count >= 5) Thread.Sleep(Timeout.Infinite);
 		}, () => { log.Enqueue("b"); if (log.Count == 2) firstWait = sw.ElapsedMilliseconds; }, 100);
+		SynchronizationContext.SetSynchronizationContext(context);
 		WaitFor(() => log.Count == 5);
 		Assert.Equal(new[] { "a", "b", "a", "b", "a" }, log);
 		Assert.True(secondRun - firstWait >= 90, (secondRun - firstWait).ToString());

@@ -14,8 +14,18 @@ namespace Player
 	{
 		public static void Frames(int n)
 		{
+			// As Unity, an exception escaping a frame is logged and the game goes on.
 			for (int i = 0; i < n && !Engine.QuitRequested; i++)
-				Engine.RunFrame(PlayerProgram.FrameTime);
+			{
+				try
+				{
+					Engine.RunFrame(PlayerProgram.FrameTime);
+				}
+				catch (Exception e)
+				{
+					Console.Out.WriteLine("Exception: " + e);
+				}
+			}
 		}
 
 		public static void Loop(TextReader input)
@@ -113,24 +123,27 @@ namespace Player
 		{
 			Console.Out.WriteLine("--- screen ---");
 			foreach (var t in Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
-				Print(t);
+				Print(t, true);
 			Console.Out.WriteLine("---");
 		}
 
-		static void Print(Transform t)
+		// Skips inactive objects and faded-out canvas groups; buttons under a group that blocks no raycasts are not listed.
+		static void Print(Transform t, bool clickable)
 		{
-			if (!t.gameObject.activeSelf)
+			var group = t.GetComponent<CanvasGroup>();
+			if (!t.gameObject.activeSelf || group != null && group.alpha == 0)
 				return;
+			clickable &= group == null || group.blocksRaycasts;
 			var text = t.GetComponent<Text>();
 			if (text != null && text.enabled)
 				Console.Out.WriteLine("text " + t.name + ": " + text.text.Replace("\n", "\\n"));
 			var b = t.GetComponent<VButton>();
-			if (b != null)
+			if (clickable && b != null)
 				Console.Out.WriteLine("button " + b.nameObject + (b.id != 0 ? " " + b.id : ""));
-			else if (t.GetComponents<Component>().Any(c => c is IPointerClickHandler || c is IPointerDownHandler || c is IBeginDragHandler))
+			else if (clickable && t.GetComponents<Component>().Any(c => c is IPointerClickHandler || c is IPointerDownHandler || c is IBeginDragHandler))
 				Console.Out.WriteLine("button " + t.name);
 			foreach (Transform c in t)
-				Print(c);
+				Print(c, clickable);
 		}
 	}
 }

@@ -28,7 +28,7 @@ namespace Player
 				op.vStateAnimators.Add(t);
 				op.targetLights[i] = B.Go("spot", t.transform, new Vector3(0, 3, -2)).Add<Light>();
 				var lamp = B.Go("lamp_" + i, op.transform, new Vector3(TargetX[i], 6, 20));
-				lamp.Add<MeshRenderer>();
+				lamp.Add<MeshRenderer>().sharedMaterial = new Material { name = "lamp" };
 				lamp.Add<LightsMeshOperator>();
 				B.Go("halo", lamp.transform).Add<Light>();
 			}
@@ -77,7 +77,7 @@ namespace Player
 			{
 				var can = B.Go(name);
 				can.Add<CanTarget>();
-				var body = B.Box("10", can.transform, new Vector3(0, 1, 0), new Vector3(0.8f, 2, 0.8f), "target");
+				var body = B.Box("10", can.transform, new Vector3(0, 1, 0), new Vector3(1.2f, 2, 1.2f), "target");
 				body.gameObject.Add<ImpactSoundBody>().bodyType = ImpactSoundBody.BodyType.Metal;
 				return can;
 			});

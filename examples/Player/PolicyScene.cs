@@ -55,21 +55,21 @@ namespace Player
 		{
 			var win = B.Img(name, canvas, 0, 0, w, h).gameObject.Add<PolicyWindow>();
 			win.windowImage = win.GetComponent<Image>();
+			if (error)
+				win.mainText = B.Txt("no_connection", win.transform, 0, 40, w - 100, h - 200);
+			else
+			{
+				win.headerText = B.Txt("header", win.transform, 0, h / 2 - 50, w - 100, 60);
+				win.mainText = B.Txt("text", win.transform, -10, 10, w - 120, h - 220);
+				win.hrefContainer = win.mainText.gameObject.Add<HypertextContainer>();
+				win.scrollbarBackImage = B.Img("scrollbar", win.transform, w / 2 - 40, 10, 20, h - 220);
+				win.scrollbarHandleImage = B.Img("handle", win.scrollbarBackImage.transform, 0, 0, 20, 100);
+				win.agreeButton = B.Btn("agree", win.transform, -w / 4, 60 - h / 2, 360, 60);
+				win.checkmarkImage = B.Img("checkmark", win.agreeButton.transform, -150, 0, 40, 40);
+				win.agreeText = B.Txt("agree_text", win.agreeButton.transform, 30, 0, 280, 60);
+			}
 			win.okButton = B.Btn(error ? "try_again" : "button_ok", win.transform, w / 4, 60 - h / 2, 200, 60);
 			win.okText = B.Txt(error ? "try_again_text" : "button_ok_text", win.okButton.transform, 0, 0, 200, 60);
-			if (error)
-			{
-				win.mainText = B.Txt("no_connection", win.transform, 0, 40, w - 100, h - 200);
-				return win;
-			}
-			win.headerText = B.Txt("header", win.transform, 0, h / 2 - 50, w - 100, 60);
-			win.mainText = B.Txt("text", win.transform, -10, 10, w - 120, h - 220);
-			win.hrefContainer = win.mainText.gameObject.Add<HypertextContainer>();
-			win.scrollbarBackImage = B.Img("scrollbar", win.transform, w / 2 - 40, 10, 20, h - 220);
-			win.scrollbarHandleImage = B.Img("handle", win.scrollbarBackImage.transform, 0, 0, 20, 100);
-			win.agreeButton = B.Btn("agree", win.transform, -w / 4, 60 - h / 2, 360, 60);
-			win.checkmarkImage = B.Img("checkmark", win.agreeButton.transform, -150, 0, 40, 40);
-			win.agreeText = B.Txt("agree_text", win.agreeButton.transform, 30, 0, 280, 60);
 			return win;
 		}
 	}

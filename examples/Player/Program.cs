@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Object = UnityEngine.Object;
 
 namespace Player
 {
@@ -47,6 +48,12 @@ namespace Player
 			}
 			finally
 			{
+				// As when the app closes: OnDisable and OnDestroy end the scripts' subscriptions to static subjects,
+				// which Engine.Reset alone leaves behind for the next run in this process.
+				foreach (var go in Resources.FindObjectsOfTypeAll<GameObject>())
+					if (go && go.scene.name != null && go.transform.parent == null)
+						Object.DestroyImmediate(go);
+				LightsMeshOperator.Meshes.Clear();
 				Console.Out.Flush();
 				Console.SetOut(oldOut);
 			}

@@ -44,7 +44,7 @@ namespace Player
 			quests.chain = new List<QuestManager.QuestInfo>
 			{
 				Q(QuestManager.QuestType.Shoot, 10, 0), Q(QuestManager.QuestType.Reload, 2), Q(QuestManager.QuestType.Bullseye, 3),
-				Q(QuestManager.QuestType.Money, 100), Q(QuestManager.QuestType.VideoAds, 1), Q(QuestManager.QuestType.BuySkin, 1, 1),
+				Q(QuestManager.QuestType.Money, 300), Q(QuestManager.QuestType.VideoAds, 1), Q(QuestManager.QuestType.BuySkin, 1, 1),
 				Q(QuestManager.QuestType.Shoot, 30, 1), Q(QuestManager.QuestType.Bullseye, 10)
 			};
 			B.Go("EventSystem").Add<EventSystem>().gameObject.Add<DragCorrector>();
@@ -90,7 +90,7 @@ namespace Player
 			padWeapon.laserPointTrans = laserPoint.transform;
 			padWeapon.rayCasterTrans = crosshair.transform;
 			padWeapon.shakeAimV2 = new Vector2(0.02f, 0.02f);
-			padWeapon.clampRayCasterPositionVector2 = new Vector2(0.3f, 0.3f);
+			padWeapon.clampRayCasterPositionVector2 = new Vector2(0.15f, 0.15f);
 			padWeapon.materialLightColor = new[] { new Color(0.3f, 0.1f, 0.1f), Color.white };
 			padWeapon.haloLightColor = new[] { Color.red, Color.white };
 			padWeapon.decalShotPrefabM = new[] { Decal("decal_target"), Decal("decal_hole") };
@@ -238,12 +238,13 @@ namespace Player
 			for (int i = 0; i < 3; i++)
 			{
 				var row = B.Rect("quest_" + i, panel.transform, 0, 150 - 150 * i, 660, 130);
+				var description = B.Txt("description", row, 0, 20, 600, 60);
 				var bottom = B.Rect("bottom", row, 0, -40, 660, 40);
 				bottom.gameObject.Add<VerticalLayoutGroup>();
 				view.singleViews[i] = new QuestView.SingleQuestView
 				{
 					parent = row.gameObject,
-					descriptionText = B.Txt("description", row, 0, 20, 600, 60),
+					descriptionText = description,
 					bottomLayout = bottom,
 					progressText = B.Txt("progress", bottom, -200, 0, 200, 40),
 					rewardText = B.Txt("reward", bottom, 200, 0, 200, 40),

@@ -64,7 +64,7 @@ namespace UnityEngine
 			{
 				if (a.destroyed || a.playing == null)
 				{
-					active.Remove(a);
+					Engine.RemoveRef(active, a);
 					continue;
 				}
 				if (a.isActiveAndEnabled)

@@ -87,14 +87,10 @@ namespace UnityEngine
 				if (b.started && b.isActiveAndEnabled && IsLive(b.gameObject))
 					Call(b, Lifecycle.LateUpdate);
 			OnLateUpdate?.Invoke();
-			foreach (var p in pendingDestroys.ToArray())
-			{
-				if (p.Value <= Time.time)
-				{
-					pendingDestroys.Remove(p);
-					Object.DestroyNow(p.Key);
-				}
-			}
+			var due = pendingDestroys.FindAll(p => p.Value <= Time.time);
+			pendingDestroys.RemoveAll(p => p.Value <= Time.time);
+			foreach (var p in due)
+				Object.DestroyNow(p.Key);
 		}
 
 		public static void SendApplicationPause(bool paused)
@@ -123,6 +119,14 @@ namespace UnityEngine
 						b.StartCoroutine(routine);
 				}
 			}
+		}
+
+		// Removes by reference: destroyed Objects compare equal to each other.
+		internal static void RemoveRef<T>(List<T> list, T item) where T : class
+		{
+			int i = list.FindIndex(x => ReferenceEquals(x, item));
+			if (i >= 0)
+				list.RemoveAt(i);
 		}
 
 		// ---- lifecycle ----

@@ -162,10 +162,10 @@ namespace UnityEngine
 				if (b.awoken)
 					Engine.Call(b, Engine.Lifecycle.OnDestroy);
 			}
-			components.Remove(c);
+			Engine.RemoveRef(components, c);
 			c.destroyed = true;
 			if (c is MonoBehaviour m)
-				Engine.behaviours.Remove(m);
+				Engine.RemoveRef(Engine.behaviours, m);
 		}
 
 		internal void MarkDestroyed()
@@ -177,10 +177,10 @@ namespace UnityEngine
 				if (c is MonoBehaviour b)
 				{
 					b.StopAllCoroutines();
-					Engine.behaviours.Remove(b);
+					Engine.RemoveRef(Engine.behaviours, b);
 				}
 			}
-			Engine.gameObjects.Remove(this);
+			Engine.RemoveRef(Engine.gameObjects, this);
 		}
 
 		public Component GetComponent(Type type)

@@ -93,7 +93,7 @@ namespace UnityEngine
 			{
 				obj.destroyed = true;
 				if (obj is ScriptableObject so)
-					Engine.assets.Remove(so);
+					Engine.RemoveRef(Engine.assets, so);
 			}
 		}
 
@@ -113,7 +113,7 @@ namespace UnityEngine
 				return;
 			var parent = go.transform.parent;
 			if ((object)parent != null)
-				parent.children.Remove(go.transform);
+				Engine.RemoveRef(parent.children, go.transform);
 			foreach (var g in all)
 				g.MarkDestroyed();
 		}

@@ -30,7 +30,7 @@ namespace UnityEngine
 		public float alpha
 		{
 			get { return m_Alpha; }
-			set { m_Alpha = Mathf.Clamp01(value); }
+			set { m_Alpha = value; }
 		}
 
 		public bool blocksRaycasts
