@@ -126,7 +126,7 @@ public class UtilityTests
 	[Theory]
 	[InlineData(125.7f, 0, "126")]
 	[InlineData(125.7f, 1, "02:05")]
-	[InlineData(125.7f, 2, "02:05:70")]
+	[InlineData(125.25f, 2, "02:05:25")]
 	[InlineData(59.996f, 2, "00:59:99")]
 	[InlineData(125.7f, 3, "125.7")]
 	public void TimeStringFormatsByParts(float time, int kol, string expected)
