@@ -7,6 +7,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public class QuestManager : MonoBehaviour
@@ -62,6 +63,7 @@ public class QuestManager : MonoBehaviour
 	// The chain index each slot holds, -1 for a slot whose chain was used up.
 	private int[] slotIndices;
 	private int nextIndex;
+	private bool completing;
 
 	private void Load()
 	{
@@ -121,28 +123,45 @@ public class QuestManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Lists the slots whose quest reached its requirement, gives them the chain's next quests and
-	/// pays their rewards. The slots change before the coins are paid, as the coins count towards
-	/// Money quests and the progress callback may complete quests again.
+	/// Lists the slots whose quest reached its requirement, pays their rewards and gives them the
+	/// chain's next quests. The reward coins count towards the Money quests on show, and the
+	/// progress callback calls back here while paying: that nested call finds nothing.
 	/// </summary>
 	public void CompleteQuests(out List<int> finished)
 	{
 		finished = new List<int>();
+		if (completing) return;
+
 		for (int i = 0; i < currentQuests.Count; i++)
 		{
 			var q = currentQuests[i];
-			if (q.type == QuestType.None || q.progress < q.requirement) continue;
-
-			slotIndices[i] = nextIndex < chain.Count ? nextIndex++ : -1;
-			currentQuests[i] = MakeQuest(slotIndices[i], 0);
-			PlayerPrefs.SetInt(PREFS_SLOT + i, slotIndices[i]);
-			PlayerPrefs.SetInt(PREFS_PROGRESS + i, 0);
-			finished.Add(i);
+			if (q.type != QuestType.None && q.progress >= q.requirement)
+				finished.Add(i);
 		}
 
 		if (finished.Count == 0) return;
 
-		PlayerPrefs.SetInt(PREFS_NEXT, nextIndex);
+		completing = true;
 		Setting.Instance.COIN.Value += rewardAmount * finished.Count;
+		completing = false;
+
+		foreach (int i in finished)
+		{
+			slotIndices[i] = nextIndex < chain.Count ? nextIndex++ : -1;
+			currentQuests[i] = MakeQuest(slotIndices[i], 0);
+		}
+
+		// The view shows the quests on show in its first rows and switches row i for slot i: the empty
+		// slots go last.
+		var order = Enumerable.Range(0, slotCount).OrderBy(i => slotIndices[i] < 0).ToList();
+		currentQuests = order.Select(i => currentQuests[i]).ToList();
+		slotIndices = order.Select(i => slotIndices[i]).ToArray();
+		for (int i = 0; i < slotCount; i++)
+		{
+			PlayerPrefs.SetInt(PREFS_SLOT + i, slotIndices[i]);
+			PlayerPrefs.SetInt(PREFS_PROGRESS + i, currentQuests[i].progress);
+		}
+
+		PlayerPrefs.SetInt(PREFS_NEXT, nextIndex);
 	}
 }

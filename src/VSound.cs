@@ -45,6 +45,7 @@ public class VSound : MonoBehaviour
         var vs = newSoundStash.AddComponent<VSound>();
         newAudioS.clip = newClip;
         newAudioS.playOnAwake = false;
+        newAudioS.mute = !VPreferences.soundEnabled.Value;
         newSoundStash.name = newClip.name;
 
         for (var i = 1; i <= clips.Count; i++)

@@ -44,7 +44,7 @@ namespace Player
 			quests.chain = new List<QuestManager.QuestInfo>
 			{
 				Q(QuestManager.QuestType.Shoot, 10, 0), Q(QuestManager.QuestType.Reload, 2), Q(QuestManager.QuestType.Bullseye, 3),
-				Q(QuestManager.QuestType.Money, 300), Q(QuestManager.QuestType.VideoAds, 1), Q(QuestManager.QuestType.BuySkin, 1, 1),
+				Q(QuestManager.QuestType.Money, 100), Q(QuestManager.QuestType.VideoAds, 1), Q(QuestManager.QuestType.BuySkin, 1, 1),
 				Q(QuestManager.QuestType.Shoot, 30, 1), Q(QuestManager.QuestType.Bullseye, 10)
 			};
 			B.Go("EventSystem").Add<EventSystem>().gameObject.Add<DragCorrector>();

@@ -1,5 +1,5 @@
 // Stand-in for Unity's WWW (UnityEngine): fetches an http(s) URL in the background or reads a file:// URL;
-// a coroutine that yields it waits until isDone.
+// a coroutine that yields it waits until isDone, which is never before the frame after the request (as a real download).
 using System;
 using System.IO;
 using System.Net.Http;
@@ -11,6 +11,7 @@ namespace UnityEngine
 	{
 		static readonly HttpClient client = new HttpClient();
 		readonly Task task;
+		readonly int startFrame = Time.frameCount;
 		string textResult = "", errorResult;
 
 		public WWW(string url)
@@ -60,7 +61,7 @@ namespace UnityEngine
 
 		public bool isDone
 		{
-			get { return task.IsCompleted; }
+			get { return task.IsCompleted && Time.frameCount > startFrame; }
 		}
 
 		public string text
