@@ -60,7 +60,7 @@ public class HandsManager : MonoBehaviour
 		// A value of 0 uses the weapon's own type, so type 2 fires "type_2". Any other value
 		// replaces the weapon's type in the trigger name.
 		if(animationHardCase == 0)
-			anim.SetTrigger("type_" + weapon.typeWeapon);
+			anim.SetTrigger("type_" + (int)weapon.typeWeapon);
 		else
 			anim.SetTrigger("type_" + animationHardCase);
 

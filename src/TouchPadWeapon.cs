@@ -426,7 +426,7 @@ public class TouchPadWeapon : MonoBehaviour {
 
 	void ColliderSwitch(GameObject obj, bool isOn = true)
 	{
-		var colliders = obj.GetComponentsInChildren<Collider>().ToList();
+		var colliders = obj.GetComponentsInChildren<Collider>(true).ToList();
 		colliders.ForEach(x => x.enabled = isOn);
 	}
 

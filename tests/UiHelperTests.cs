@@ -77,9 +77,9 @@ public class UiHelperTests : IDisposable
 			seen.Add(string.Join(" ", panel.gameObject.activeSelf, panel.rectTrans.anchoredPosition.y.ToString("0"), VTextValue.FindText("coin").GetComponent<Text>().text,
 				VTextValue.FindText("ammo_edit").GetComponent<Text>().text, hammer.transform.localEulerAngles.x.ToString("0"), EventSystem.current.pixelDragThreshold));
 		}), new StringWriter());
-		Assert.Equal("True 0 0 7/7 327 4", seen[0]);
-		Assert.Matches("^True -[1-6][0-9][0-9] 0 7/7 327 4$", seen[1]);
-		Assert.Equal("False -720 0 7/7 327 4", seen[2]);
+		Assert.Equal("True 0 0 7/7 320 4", seen[0]);
+		Assert.Matches("^True -[1-6][0-9][0-9] 0 7/7 320 4$", seen[1]);
+		Assert.Equal("False -720 0 7/7 320 4", seen[2]);
 		Assert.Matches("^False -720 0 6/7 3[3-5][0-9] 4$", seen[3]);
 	}
 

@@ -137,6 +137,9 @@ namespace Player
 			var text = t.GetComponent<Text>();
 			if (text != null && text.enabled)
 				Console.Out.WriteLine("text " + t.name + ": " + text.text.Replace("\n", "\\n"));
+			var image = t.GetComponent<Image>();
+			if (image != null && image.enabled && image.sprite != null && image.sprite.name != "")
+				Console.Out.WriteLine("image " + t.name + ": " + image.sprite.name);
 			var b = t.GetComponent<VButton>();
 			if (clickable && b != null)
 				Console.Out.WriteLine("button " + b.nameObject + (b.id != 0 ? " " + b.id : ""));

@@ -43,7 +43,7 @@ namespace Player
 			var quests = B.Go("QuestManager").Add<QuestManager>();
 			quests.chain = new List<QuestManager.QuestInfo>
 			{
-				Q(QuestManager.QuestType.Shoot, 10, 0), Q(QuestManager.QuestType.Reload, 2), Q(QuestManager.QuestType.Bullseye, 3),
+				Q(QuestManager.QuestType.Shoot, 12, 0), Q(QuestManager.QuestType.Reload, 1), Q(QuestManager.QuestType.Bullseye, 3),
 				Q(QuestManager.QuestType.Money, 100), Q(QuestManager.QuestType.VideoAds, 1), Q(QuestManager.QuestType.BuySkin, 1, 1),
 				Q(QuestManager.QuestType.Shoot, 30, 1), Q(QuestManager.QuestType.Bullseye, 10)
 			};
@@ -232,6 +232,7 @@ namespace Player
 			view.notificationOff = Sprite("quests_off");
 			view.notificationOn = Sprite("quests_on");
 			view.blinkTotal = 0.5f;
+			view.openCloseQuestPanel.image.sprite = view.notificationOff;
 			var panel = B.Img("QuestPanel", canvas, 0, 0, 700, 500);
 			view.questPanel = panel.gameObject;
 			view.singleViews = new QuestView.SingleQuestView[3];
@@ -241,6 +242,8 @@ namespace Player
 				var description = B.Txt("description", row, 0, 20, 600, 60);
 				var bottom = B.Rect("bottom", row, 0, -40, 660, 40);
 				bottom.gameObject.Add<VerticalLayoutGroup>();
+				var done = B.Img("done", row, 300, 20, 40, 40);
+				done.sprite = Sprite("done");
 				view.singleViews[i] = new QuestView.SingleQuestView
 				{
 					parent = row.gameObject,
@@ -248,7 +251,7 @@ namespace Player
 					bottomLayout = bottom,
 					progressText = B.Txt("progress", bottom, -200, 0, 200, 40),
 					rewardText = B.Txt("reward", bottom, 200, 0, 200, 40),
-					isDoneCheckmark = B.Img("done", row, 300, 20, 40, 40).gameObject
+					isDoneCheckmark = done.gameObject
 				};
 			}
 			view.noMoreQuests = B.Txt("no_more_quests", panel.transform, 0, 0, 600, 60).gameObject;
@@ -277,8 +280,9 @@ namespace Player
 			var body = B.Go("body", w.transform);
 			body.Add<MeshRenderer>();
 			body.Add<CamoItem>().materials = CamoCost.Select((c, i) => new Material { name = "camo_" + i }).ToList();
-			B.Poses(B.Go("hammer", w.transform), "hammer", new Vector3(0, 0.1f, -0.1f), Vector3.zero, new Vector3(0, 0.1f, -0.1f), new Vector3(-40, 0, 0));
-			B.Poses(B.Go("trigger", w.transform), "trigger", new Vector3(0, -0.05f, 0), Vector3.zero, new Vector3(0, -0.05f, -0.02f), new Vector3(-20, 0, 0));
+			// VStateAnimator shows state value 1 only when a state follows it: the last pose is given twice.
+			B.Poses(B.Go("hammer", w.transform), "hammer", new Vector3(0, 0.1f, -0.1f), Vector3.zero, new Vector3(0, 0.1f, -0.1f), new Vector3(-40, 0, 0), new Vector3(0, 0.1f, -0.1f), new Vector3(-40, 0, 0));
+			B.Poses(B.Go("trigger", w.transform), "trigger", new Vector3(0, -0.05f, 0), Vector3.zero, new Vector3(0, -0.05f, -0.02f), new Vector3(-20, 0, 0), new Vector3(0, -0.05f, -0.02f), new Vector3(-20, 0, 0));
 			w.magazineObj = B.Go("magazine", w.transform, new Vector3(0, -0.1f, 0));
 			w.magazineObj.Add<MeshRenderer>();
 			w.shellPath = B.Go("shell_path", w.transform, new Vector3(0.05f, 0.1f, 0)).transform;
