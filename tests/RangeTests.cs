@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -13,31 +12,6 @@ using Object = UnityEngine.Object;
 public class RangeTests
 {
 	const string Fire = PlayerRun.Accept + "click hide_main; click mode_fire; wait 1; ";
-
-	// Feeds the player's command lines; a line `#name` runs the named check in-process at that point of the run.
-	sealed class Script : TextReader
-	{
-		readonly Queue<string> lines;
-		readonly Action<string> check;
-		public Script(string cmds, Action<string> check)
-		{
-			lines = new Queue<string>(cmds.Split("; "));
-			this.check = check;
-		}
-		public override string ReadLine()
-		{
-			while (lines.Count > 0 && lines.Peek().StartsWith("#"))
-				check(lines.Dequeue().Substring(1));
-			return lines.Count > 0 ? lines.Dequeue() : null;
-		}
-	}
-
-	static string RunIn(string cmds, Action<string> check)
-	{
-		var sw = new StringWriter();
-		Player.PlayerProgram.Run(new[] { "--playerprefs-file", PlayerRun.NewPrefsFile(), "--seed", "1" }, new Script(cmds, check), sw);
-		return sw.ToString();
-	}
 
 	static string[] Coins(string output) => Regex.Matches(output, "text coin: (\\d+)").Select(m => m.Groups[1].Value).ToArray();
 
@@ -94,11 +68,13 @@ public class RangeTests
 	public void ReloadCostsCoinsOrOffersAnAdWhenShort()
 	{
 		// Finished quests pay nothing here, so that only the reload moves the coins.
-		var outp = RunIn(Fire + "#calm; click range 0; wait 2; click shot; wait 0.5; click reload_fire; wait 2; screen; click shot; wait 0.5; #three; click reload_fire; wait 1; screen; click BtnOk; wait 3; screen; click reload_fire; wait 2; screen", n =>
+		var outp = PlayerRun.RunHere(PlayerRun.NewPrefsFile(), Fire, Check("calm"), "click range 0; wait 2; click shot; wait 0.5; click reload_fire; wait 2; screen; click shot; wait 0.5", Check("three"),
+			"click reload_fire; wait 1; screen; click BtnOk; wait 3; screen; click reload_fire; wait 2; screen");
+		Action Check(string n) => () =>
 		{
 			QuestManager.Instance.rewardAmount = 0;
 			Setting.Instance.COIN.Value = n == "three" ? 3 : 0;
-		});
+		};
 		var s = outp.Split("--- screen ---");
 		Assert.Contains("text coin: 5", s[1]);
 		Assert.Contains("text message: Not enough <b>2</b> coins.\\nView ads and get <b>50</b> coins?", s[2]);
@@ -142,8 +118,10 @@ public class RangeTests
 		HandsProbe.got.Clear();
 		var log = new List<string>();
 		// Weapon 2 (a rifle) unlocked by an ad, with the red dot (scope 0).
-		RunIn(PlayerRun.Accept + "#probe; click show_weapons; click choose 2; click BtnOk; wait 3; click choose 2; click hide_weapons; click show_edit; click part 7; click hide_edit; click hide_main; click mode_fire; wait 1; "
-			+ "click range 0; wait 2; #in; click shot; wait 0.3; drag TouchPadWeapon 900 0; wait 1; click shot; wait 0.5; #decals; click aim; wait 1; #aim; click aim; wait 1; #scenes", n =>
+		PlayerRun.RunHere(PlayerRun.NewPrefsFile(), PlayerRun.Accept, Check("probe"), "click show_weapons; click choose 2; click BtnOk; wait 3; click choose 2; click hide_weapons; click show_edit; click part 7; click hide_edit; "
+			+ "click hide_main; click mode_fire; wait 1; click range 0; wait 2", Check("in"), "click shot; wait 0.3; drag TouchPadWeapon 900 0; wait 1; click shot; wait 0.5", Check("decals"),
+			"click aim; wait 1", Check("aim"), "click aim; wait 1", Check("scenes"));
+		Action Check(string n) => () =>
 		{
 			var gm = Object.FindObjectOfType<GameMode>();
 			var cam = gm.touchPadWeapon.camWeapon;
@@ -182,7 +160,7 @@ public class RangeTests
 			scenes.ActivateShop();
 			Assert.False(Root("LightsRange").activeSelf);
 			log.Add("done");
-		});
+		};
 		Assert.Equal("done", log.Last());
 	}
 
@@ -190,9 +168,11 @@ public class RangeTests
 	public void TargetModesShowAllPopUpOrOneAtATime()
 	{
 		var log = new List<string>();
-		RunIn(Fire + "#coins; click range 0; wait 2; #all; click target_setting; click target_mode 1; wait 1; #up; wait 2; #down; click target_setting; click target_mode 2; wait 1.5; #one; wait 3; #one; wait 3; #one; wait 3; #one; "
-			+ "click mode_edit; wait 1; click hide_main; click mode_fire; wait 1; click range 1; click BtnOk; wait 1; click range 1; wait 2; #lall; click target_setting; click target_mode 2; wait 1; #lone; "
-			+ "click shot; click shot; click shot; click shot; click shot; click shot; click shot; wait 0.5; #empty; click reload_fire; wait 2; #full", n =>
+		PlayerRun.RunHere(PlayerRun.NewPrefsFile(), Fire, Check("coins"), "click range 0; wait 2", Check("all"), "click target_setting; click target_mode 1; wait 1", Check("up"), "wait 2", Check("down"),
+			"click target_setting; click target_mode 2; wait 1.5", Check("one"), "wait 3", Check("one"), "wait 3", Check("one"), "wait 3", Check("one"),
+			"click mode_edit; wait 1; click hide_main; click mode_fire; wait 1; click range 1; click BtnOk; wait 1; click range 1; wait 2", Check("lall"), "click target_setting; click target_mode 2; wait 1", Check("lone"),
+			"click shot; click shot; click shot; click shot; click shot; click shot; click shot; wait 0.5", Check("empty"), "click reload_fire; wait 2", Check("full"));
+		Action Check(string n) => () =>
 		{
 			if (n == "coins")
 				Setting.Instance.COIN.Value = 200;
@@ -232,7 +212,7 @@ public class RangeTests
 					log.Add(n);
 					break;
 			}
-		});
+		};
 		Assert.Equal(6, log.Count);
 		Assert.True(log.Take(4).Distinct().Count() > 1);
 	}
@@ -243,8 +223,10 @@ public class RangeTests
 		var log = new List<string>();
 		CanTarget hit = null;
 		float[] xs = null;
-		var outp = RunIn(Fire + "click range 2; click BtnOk; wait 3; click range 2; wait 2; #still; wait 1; #still; click shot; wait 0.1; #hit; wait 3.6; #replaced; "
-			+ "click target_setting; click target_mode 1; wait 1; #moving; wait 0.5; #moved; click target_setting; click target_mode 2; wait 1; #one; wait 3; #new", n =>
+		var outp = PlayerRun.RunHere(PlayerRun.NewPrefsFile(), Fire + "click range 2; click BtnOk; wait 3; click range 2; wait 2", Check("still"), "wait 1", Check("still"), "click shot; wait 0.1", Check("hit"),
+			"wait 3.6", Check("replaced"), "click target_setting; click target_mode 1; wait 1", Check("moving"), "wait 0.5", Check("moved"), "click target_setting; click target_mode 2; wait 1", Check("one"),
+			"wait 3", Check("new"));
+		Action Check(string n) => () =>
 		{
 			var cans = Object.FindObjectsOfType<CanTarget>();
 			foreach (var c in cans)
@@ -285,7 +267,7 @@ public class RangeTests
 			}
 			xs = now;
 			log.Add(n);
-		});
+		};
 		Assert.Contains("sound: impact_metal_", outp);
 		Assert.Equal(8, log.Count);
 	}

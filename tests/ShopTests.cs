@@ -11,48 +11,6 @@ using Object = UnityEngine.Object;
 // The gun shop: weapons, parts and camo, dry fire, saved progress, settings, sounds, ads and the shop camera.
 public class ShopTests
 {
-	// Runs the player in this process; the checks (Actions) run between the commands, while the scenes live.
-	static string RunHere(string prefs, params object[] steps)
-	{
-		var env = Environment.GetEnvironmentVariable("PLAYERPREFS_FILE");
-		var output = new StringWriter();
-		try
-		{
-			PlayerProgram.Run(new[] { "--playerprefs-file", prefs, "--seed", "1" }, new Steps(steps), output);
-		}
-		finally
-		{
-			Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", env);
-			PlayerPrefs.Reload();
-		}
-		return output.ToString();
-	}
-
-	class Steps : TextReader
-	{
-		readonly Queue<object> steps = new Queue<object>();
-
-		public Steps(object[] all)
-		{
-			foreach (var s in all)
-				foreach (var x in s is string c ? c.Split("; ") : new[] { s })
-					steps.Enqueue(x);
-		}
-
-		public override string ReadLine()
-		{
-			while (steps.Count > 0)
-			{
-				var s = steps.Dequeue();
-				if (s is Action check)
-					check();
-				else
-					return (string)s;
-			}
-			return null;
-		}
-	}
-
 	// s[i]: what was printed since the screen before, up to the end of screen i (from 1).
 	static string[] Screens(string output) => ("\n---\n" + output).Split("\n---\n");
 	static string From(string output, string command) => output.Substring(output.IndexOf("> " + command));
@@ -105,7 +63,7 @@ public class ShopTests
 	[Fact]
 	public void PartsAndCamoAreEquippedOnTheWeaponOnShow()
 	{
-		var o = RunHere(PlayerRun.NewPrefsFile(), PlayerRun.Accept + Ad + Ad + Ad + "click show_edit; wait 0.5; screen; click part 1; click part 7; click part 6; click BtnOk; wait 0.5; "
+		var o = PlayerRun.RunHere(PlayerRun.NewPrefsFile(), PlayerRun.Accept + Ad + Ad + Ad + "click show_edit; wait 0.5; screen; click part 1; click part 7; click part 6; click BtnOk; wait 0.5; "
 			+ "click part 6; click part 5; click BtnOk; wait 2; click part 5; click hide_edit; wait 0.5; click show_camo; wait 0.5; click camo 2; click BtnOk; wait 2; click camo 2; "
 			+ "click hide_camo; wait 0.5; click hide_main; wait 1; screen; " + Shot, (Action)(() =>
 			{
@@ -141,7 +99,7 @@ public class ShopTests
 	[Fact]
 	public void DryFireCountsDownEmptiesAndReloads()
 	{
-		var o = RunHere(PlayerRun.NewPrefsFile(), PlayerRun.Accept + "click hide_main; wait 1", (Action)(() => Assert.Equal(320, Child("hammer").transform.localEulerAngles.x, 1)),
+		var o = PlayerRun.RunHere(PlayerRun.NewPrefsFile(), PlayerRun.Accept + "click hide_main; wait 1", (Action)(() => Assert.Equal(320, Child("hammer").transform.localEulerAngles.x, 1)),
 			"press shot; wait 0.02", (Action)(() => Assert.InRange(Child("hammer").transform.localEulerAngles.x, 330, 360)), "release shot; wait 0.2", (Action)(() =>
 			{
 				Assert.Equal(1, Count("shell(Clone)"));
@@ -172,7 +130,7 @@ public class ShopTests
 		var prefs = PlayerRun.NewPrefsFile();
 		PlayerRun.Run(PlayerRun.Accept + Ad + Ad + "click show_edit; wait 0.5; click part 1; click part 5; click BtnOk; wait 2; click part 5; click hide_edit; wait 0.5; "
 			+ "click show_camo; wait 0.5; click camo 2; click BtnOk; wait 2; click camo 2; click hide_camo; wait 0.5; click show_weapons; wait 0.5; click choose 1; click BtnOk; wait 0.5", prefs);
-		var o = RunHere(prefs, "wait 2; click hide_main; wait 1; screen", (Action)(() => Assert.Equal("camo_2", Shown.GetComponentInChildren<MeshRenderer>().material.name)),
+		var o = PlayerRun.RunHere(prefs, "wait 2; click hide_main; wait 1; screen", (Action)(() => Assert.Equal("camo_2", Shown.GetComponentInChildren<MeshRenderer>().material.name)),
 			"click show_main; wait 1; click show_weapons; wait 0.5; click choose 1; screen");
 		var s = Screens(o);
 		Assert.DoesNotContain("NEW DATA", o);
@@ -188,7 +146,7 @@ public class ShopTests
 	{
 		var expected = new[] { "choose1", "choose2", "choose3", "camo1", "camo2", "camo3", "range1", "range2" }
 			.Concat(Enumerable.Range(0, 8).SelectMany(w => new[] { "part2", "part4", "part5", "part6", "part8", "camo1", "camo2", "camo3" }.Select(p => w + p)));
-		RunHere(PlayerRun.NewPrefsFile(), PlayerRun.Accept, (Action)(() =>
+		PlayerRun.RunHere(PlayerRun.NewPrefsFile(), PlayerRun.Accept, (Action)(() =>
 		{
 			var ds = Setting.Instance.ds;
 			Assert.Equal(expected.OrderBy(x => x), ds.itemLockList.Where(x => x.isLock).Select(x => x.nameObjId).OrderBy(x => x));
@@ -221,14 +179,14 @@ public class ShopTests
 		PlayerPrefs.SetInt("PrivacyPolicyAccepted", 1);
 		PlayerPrefsSerializer.Save("data", ds);
 		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", env);
-		var o = RunHere(prefs, "wait 2; click show_weapons; wait 0.5; click choose 2; click hide_weapons; wait 0.5; click show_camo; wait 0.5; screen; click hide_camo; wait 0.5; "
+		var o = PlayerRun.RunHere(prefs, "wait 2; click show_weapons; wait 0.5; click choose 2; click hide_weapons; wait 0.5; click show_camo; wait 0.5; screen; click hide_camo; wait 0.5; "
 			+ "click hide_main; wait 1; screen; click mode_fire; wait 1; screen", (Action)(() => Assert.Equal(2, Setting.Instance.ds.version)));
 		var s = Screens(o);
 		Assert.Contains("text coin: 120", s[2]);
 		Assert.Equal(version == 0, s[1].Contains("text cost: 150"));
 		Assert.Contains("text cost: 300", s[1]);
 		Assert.Contains("text cost: 200", s[3]);
-		var again = RunHere(prefs, "wait 2; click hide_main; wait 1; screen", (Action)(() => Assert.Equal(version == 1 ? "camo_1" : "camo_0", Shown.GetComponentInChildren<MeshRenderer>().material.name)));
+		var again = PlayerRun.RunHere(prefs, "wait 2; click hide_main; wait 1; screen", (Action)(() => Assert.Equal(version == 1 ? "camo_1" : "camo_0", Shown.GetComponentInChildren<MeshRenderer>().material.name)));
 		Assert.Contains("text ammo_edit: 12/12", again);
 	}
 
@@ -324,7 +282,7 @@ public class ShopTests
 		Transform cam = null;
 		float yaw = 0;
 		Func<float> distance = () => Object.FindObjectOfType<TouchPad>().GetDistance();
-		RunHere(PlayerRun.NewPrefsFile(), PlayerRun.Accept + "click hide_main; wait 1", (Action)(() => cam = Camera.main.transform), "drag TouchPad 300 0", (Action)(() =>
+		PlayerRun.RunHere(PlayerRun.NewPrefsFile(), PlayerRun.Accept + "click hide_main; wait 1", (Action)(() => cam = Camera.main.transform), "drag TouchPad 300 0", (Action)(() =>
 			{
 				yaw = cam.eulerAngles.y;
 				Assert.InRange(yaw, 10, 90);

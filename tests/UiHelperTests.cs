@@ -49,34 +49,18 @@ public class UiHelperTests : IDisposable
 		return go;
 	}
 
-	// Feeds the player a script; each `#` line runs the probe in the middle of the run.
-	class Script : StringReader
-	{
-		readonly Action<string> probe;
-
-		public Script(string s, Action<string> probe) : base(s.Replace("; ", "\n")) { this.probe = probe; }
-
-		public override string ReadLine()
-		{
-			var line = base.ReadLine();
-			if (line != null && line.StartsWith("#"))
-				probe(line);
-			return line;
-		}
-	}
-
 	[Fact]
 	public void ShopShowsValuesSlidesPanelsMovesHammerAndScalesDragThreshold()
 	{
 		var seen = new List<string>();
-		var args = new[] { "--playerprefs-file", PlayerRun.NewPrefsFile(), "--seed", "1" };
-		Player.PlayerProgram.Run(args, new Script(PlayerRun.Accept + "#; click hide_main; wait 0.1; #; wait 1; #; click shot; wait 0.05; #", _ =>
+		Action probe = () =>
 		{
 			var panel = Resources.FindObjectsOfTypeAll<VUIAnimator>().First(a => a.nameAnimator == "main_shop");
 			var hammer = Resources.FindObjectsOfTypeAll<VStateAnimator>().First(a => a.nameObj == "hammer" && a.gameObject.activeInHierarchy);
 			seen.Add(string.Join(" ", panel.gameObject.activeSelf, panel.rectTrans.anchoredPosition.y.ToString("0"), VTextValue.FindText("coin").GetComponent<Text>().text,
 				VTextValue.FindText("ammo_edit").GetComponent<Text>().text, hammer.transform.localEulerAngles.x.ToString("0"), EventSystem.current.pixelDragThreshold));
-		}), new StringWriter());
+		};
+		PlayerRun.RunHere(PlayerRun.NewPrefsFile(), PlayerRun.Accept, probe, "click hide_main; wait 0.1", probe, "wait 1", probe, "click shot; wait 0.05", probe);
 		Assert.Equal("True 0 0 7/7 320 4", seen[0]);
 		Assert.Matches("^True -[1-6][0-9][0-9] 0 7/7 320 4$", seen[1]);
 		Assert.Equal("False -720 0 7/7 320 4", seen[2]);

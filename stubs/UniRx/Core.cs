@@ -137,8 +137,6 @@ namespace UniRx
 	[Serializable]
 	public class IntReactiveProperty : ReactiveProperty<int>
 	{
-		public IntReactiveProperty() { }
-		public IntReactiveProperty(int initialValue) : base(initialValue) { }
 	}
 
 	[Serializable]
@@ -151,15 +149,11 @@ namespace UniRx
 	[Serializable]
 	public class FloatReactiveProperty : ReactiveProperty<float>
 	{
-		public FloatReactiveProperty() { }
-		public FloatReactiveProperty(float initialValue) : base(initialValue) { }
 	}
 
 	[Serializable]
 	public class StringReactiveProperty : ReactiveProperty<string>
 	{
-		public StringReactiveProperty() { }
-		public StringReactiveProperty(string initialValue) : base(initialValue) { }
 	}
 
 	public class CompositeDisposable : IDisposable

@@ -16,7 +16,6 @@ namespace UniRx
 			public bool ignoreTimeScale;
 		}
 
-		public static readonly IScheduler MainThread = new FrameScheduler();
 		public static readonly IScheduler MainThreadIgnoreTimeScale = new FrameScheduler { ignoreTimeScale = true };
 	}
 

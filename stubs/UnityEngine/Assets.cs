@@ -77,10 +77,5 @@ namespace UnityEngine
 		{
 			get { return System.Text.Encoding.UTF8.GetString(data); }
 		}
-
-		public byte[] bytes
-		{
-			get { return data; }
-		}
 	}
 }

@@ -17,7 +17,7 @@ namespace UnityEngine
 		public float pitch = 1f;
 		public bool playOnAwake = true;
 		[NonSerialized] bool playing, paused;
-		[NonSerialized] float startTime, pausedAt;
+		[NonSerialized] float startTime;
 
 		public bool isPlaying
 		{
@@ -51,20 +51,8 @@ namespace UnityEngine
 
 		public void Pause()
 		{
-			if (playing && !paused)
-			{
+			if (playing)
 				paused = true;
-				pausedAt = Time.unscaledTime;
-			}
-		}
-
-		public void UnPause()
-		{
-			if (paused)
-			{
-				paused = false;
-				startTime += Time.unscaledTime - pausedAt;
-			}
 		}
 	}
 }

@@ -1,6 +1,5 @@
 // Stand-in for Unity's Component, Behaviour and MonoBehaviour (UnityEngine): lookups, enabled, coroutines.
 using System.Collections;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -24,17 +23,12 @@ namespace UnityEngine
 			return gameObject.CompareTag(tag);
 		}
 
-		public Component GetComponent(System.Type type) { return gameObject.GetComponent(type); }
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 		public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
-		public void GetComponents<T>(List<T> results) { gameObject.GetComponents(results); }
 		public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(false); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return gameObject.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(false); }
-		public T GetComponentInParent<T>(bool includeInactive) { return gameObject.GetComponentInParent<T>(includeInactive); }
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return gameObject.GetComponentsInParent<T>(includeInactive); }
 	}
 
 	public class Behaviour : Component
@@ -86,13 +80,6 @@ namespace UnityEngine
 		{
 			if (routine != null && (object)routine.owner == this)
 				routine.Stop();
-		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (var c in Engine.coroutines.ToArray())
-				if ((object)c.owner == this && c.Root == routine)
-					c.Stop();
 		}
 
 		public void StopAllCoroutines()

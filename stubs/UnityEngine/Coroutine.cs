@@ -12,7 +12,6 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal readonly MonoBehaviour owner;
-		internal readonly IEnumerator Root;
 		readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		float resumeTime;
 		Coroutine waitFor;
@@ -22,7 +21,6 @@ namespace UnityEngine
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			this.owner = owner;
-			Root = routine;
 			stack.Push(routine);
 		}
 

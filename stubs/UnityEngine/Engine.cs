@@ -93,13 +93,6 @@ namespace UnityEngine
 				Object.DestroyNow(p.Key);
 		}
 
-		public static void SendApplicationPause(bool paused)
-		{
-			foreach (var b in behaviours.ToArray())
-				if (b.awoken && IsLive(b.gameObject))
-					Call(b, Lifecycle.OnApplicationPause, paused);
-		}
-
 		internal static void SendApplicationQuit()
 		{
 			foreach (var b in behaviours.ToArray())
@@ -131,7 +124,7 @@ namespace UnityEngine
 
 		// ---- lifecycle ----
 
-		internal enum Lifecycle { Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy, OnApplicationPause, OnApplicationQuit }
+		internal enum Lifecycle { Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy, OnApplicationQuit }
 
 		static readonly Dictionary<Type, MethodInfo[]> methodCache = new Dictionary<Type, MethodInfo[]>();
 
@@ -147,7 +140,7 @@ namespace UnityEngine
 				{
 					foreach (var m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					{
-						if (m.Name == names[i] && m.GetParameters().Length == (i == (int)Lifecycle.OnApplicationPause ? 1 : 0))
+						if (m.Name == names[i] && m.GetParameters().Length == 0)
 						{
 							result[i] = m;
 							break;
@@ -161,14 +154,14 @@ namespace UnityEngine
 			return result;
 		}
 
-		internal static object Call(MonoBehaviour b, Lifecycle which, params object[] args)
+		internal static object Call(MonoBehaviour b, Lifecycle which)
 		{
 			var m = MethodsOf(b.GetType())[(int)which];
 			if (m == null)
 				return null;
 			try
 			{
-				return m.Invoke(b, args.Length == 0 ? null : args);
+				return m.Invoke(b, null);
 			}
 			catch (TargetInvocationException e)
 			{

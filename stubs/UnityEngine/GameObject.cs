@@ -121,15 +121,13 @@ namespace UnityEngine
 		{
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				foreach (var r in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-				{
-					if (r == null || GetComponent(r) != null)
-						continue;
-					if (!r.IsAbstract)
-						AddComponent(r);
-					else if (r == typeof(Collider))
-						AddComponent(typeof(BoxCollider));
-				}
+				var r = req.m_Type0;
+				if (GetComponent(r) != null)
+					continue;
+				if (!r.IsAbstract)
+					AddComponent(r);
+				else if (r == typeof(Collider))
+					AddComponent(typeof(BoxCollider));
 			}
 			if (type == typeof(RectTransform) || type == typeof(Transform))
 			{
@@ -201,12 +199,6 @@ namespace UnityEngine
 			return components.OfType<T>().ToArray();
 		}
 
-		public void GetComponents<T>(List<T> results)
-		{
-			results.Clear();
-			results.AddRange(components.OfType<T>());
-		}
-
 		public T GetComponentInChildren<T>()
 		{
 			return GetComponentInChildren<T>(false);
@@ -236,25 +228,6 @@ namespace UnityEngine
 			result.AddRange(components.OfType<T>());
 			foreach (var child in transform.children)
 				child.gameObject.CollectInChildren(result, includeInactive);
-		}
-
-		public T GetComponentInParent<T>()
-		{
-			return GetComponentInParent<T>(false);
-		}
-
-		public T GetComponentInParent<T>(bool includeInactive)
-		{
-			return GetComponentsInParent<T>(includeInactive).FirstOrDefault();
-		}
-
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			var result = new List<T>();
-			for (var t = transform; (object)t != null; t = t.parent)
-				if (includeInactive || t.gameObject.activeInHierarchy)
-					result.AddRange(t.gameObject.components.OfType<T>());
-			return result.ToArray();
 		}
 	}
 }

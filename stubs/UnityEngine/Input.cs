@@ -38,11 +38,6 @@ namespace UnityEngine
 			up = new HashSet<KeyCode>();
 		}
 
-		public static bool GetKey(KeyCode key)
-		{
-			return down.Contains(key);
-		}
-
 		public static bool GetKeyDown(KeyCode key)
 		{
 			return down.Contains(key);

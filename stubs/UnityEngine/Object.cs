@@ -129,29 +129,14 @@ namespace UnityEngine
 
 		// ---- instantiate ----
 
-		public static T Instantiate<T>(T original) where T : Object
-		{
-			return (T)Clone(original, null, false, null, null);
-		}
-
 		public static T Instantiate<T>(T original, Transform parent) where T : Object
 		{
 			return (T)Clone(original, parent, false, null, null);
 		}
 
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-		{
-			return (T)Clone(original, parent, worldPositionStays, null, null);
-		}
-
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
 			return (T)Clone(original, null, false, position, rotation);
-		}
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-		{
-			return (T)Clone(original, parent, false, position, rotation);
 		}
 
 		static Object Clone(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation)

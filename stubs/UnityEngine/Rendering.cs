@@ -74,8 +74,6 @@ namespace UnityEngine
 
 	public sealed class SpriteRenderer : Renderer
 	{
-		public Sprite sprite;
-		public Color color = Color.white;
 	}
 
 	public sealed class Light : Behaviour
@@ -85,21 +83,5 @@ namespace UnityEngine
 
 	public sealed class ParticleSystem : Component
 	{
-		[System.NonSerialized] bool playing;
-
-		public bool isPlaying
-		{
-			get { return playing; }
-		}
-
-		public void Play()
-		{
-			playing = true;
-		}
-
-		public void Stop()
-		{
-			playing = false;
-		}
 	}
 }

@@ -7,12 +7,6 @@ namespace UnityEngine
 		public static int height { get; private set; } = 720;
 		public static float dpi { get; private set; } = 160f;
 
-		public static void SetResolution(int width, int height, bool fullscreen)
-		{
-			Screen.width = width;
-			Screen.height = height;
-		}
-
 		// Stub-only.
 		public static void SetDpi(float dpi)
 		{

@@ -202,11 +202,6 @@ namespace UnityEngine
 			get { return rotation * Vector3.up; }
 		}
 
-		public Vector3 right
-		{
-			get { return rotation * Vector3.right; }
-		}
-
 		public Vector3 TransformPoint(Vector3 point)
 		{
 			var p = LocalPosition + localRotationField * Vector3.Scale(localScaleField, point);

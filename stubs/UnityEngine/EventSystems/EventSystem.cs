@@ -1,6 +1,4 @@
 // Stand-in for Unity's EventSystem (UnityEngine.EventSystems): the current event system and its drag threshold; PointerInput dispatches.
-using UnityEngine;
-
 namespace UnityEngine.EventSystems
 {
 	public class EventSystem : MonoBehaviour

@@ -1,6 +1,4 @@
 // Stand-in for Unity's PointerEventData and the pointer handler interfaces (UnityEngine.EventSystems).
-using UnityEngine;
-
 namespace UnityEngine.EventSystems
 {
 	public class PointerEventData

@@ -1,7 +1,6 @@
 // Stub-only (no Unity counterpart): the player's pointer, dispatched to handlers as Unity's event system does.
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 using UnityEngine.UI;
 
 namespace UnityEngine.EventSystems

@@ -42,26 +42,6 @@ namespace UnityEngine.SceneManagement
 			get { return data == null ? -1 : data.buildIndex; }
 		}
 
-		public bool isLoaded
-		{
-			get { return data != null && data.loaded; }
-		}
-
-		public bool IsValid()
-		{
-			return data != null;
-		}
-
-		public static bool operator ==(Scene a, Scene b)
-		{
-			return a.data == b.data;
-		}
-
-		public static bool operator !=(Scene a, Scene b)
-		{
-			return a.data != b.data;
-		}
-
 		public override bool Equals(object other)
 		{
 			return other is Scene s && s.data == data;
@@ -116,24 +96,6 @@ namespace UnityEngine.SceneManagement
 				return;
 			}
 			pending.Add(new KeyValuePair<int, LoadSceneMode>(sceneBuildIndex, mode));
-		}
-
-		public static void LoadScene(string sceneName)
-		{
-			LoadScene(sceneName, LoadSceneMode.Single);
-		}
-
-		public static void LoadScene(string sceneName, LoadSceneMode mode)
-		{
-			foreach (var r in registered)
-			{
-				if (r.Value.Key == sceneName)
-				{
-					LoadScene(r.Key, mode);
-					return;
-				}
-			}
-			Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings");
 		}
 
 		internal static void ProcessPending()

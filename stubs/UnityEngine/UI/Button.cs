@@ -1,6 +1,5 @@
 // Stand-in for Unity's Button (UnityEngine.UI): a pointer click invokes onClick.
 using System;
-using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 

@@ -1,6 +1,4 @@
 // Stand-in for Unity's Canvas, CanvasGroup and RenderMode (UnityEngine): value holders; blocksRaycasts is read by PointerInput.
-using UnityEngine;
-
 namespace UnityEngine
 {
 	public enum RenderMode

@@ -1,6 +1,4 @@
 // Stand-in for Unity's Graphic (UnityEngine.UI): colour and raycast flag of a UI element, no rendering.
-using UnityEngine;
-
 namespace UnityEngine.UI
 {
 	[RequireComponent(typeof(RectTransform))]

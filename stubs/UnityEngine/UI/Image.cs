@@ -1,6 +1,4 @@
 // Stand-in for Unity's Image (UnityEngine.UI): sprite and image type holder, no rendering.
-using UnityEngine;
-
 namespace UnityEngine.UI
 {
 	public class Image : Graphic

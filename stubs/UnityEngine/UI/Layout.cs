@@ -1,6 +1,4 @@
 // Stand-in for Unity's layout classes (UnityEngine.UI): holders; layout is done by whoever sizes the rects.
-using UnityEngine;
-
 namespace UnityEngine.UI
 {
 	public abstract class LayoutGroup : MonoBehaviour

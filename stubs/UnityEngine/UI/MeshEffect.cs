@@ -1,13 +1,11 @@
 // Stand-in for Unity's BaseMeshEffect, VertexHelper (UnityEngine.UI) and UIVertex (UnityEngine): the text mesh handed to effects.
 using System.Collections.Generic;
-using UnityEngine;
 
 namespace UnityEngine
 {
 	public struct UIVertex
 	{
 		public Vector3 position;
-		public Color32 color;
 	}
 }
 

@@ -1,6 +1,4 @@
 // Stand-in for Unity's RectTransformUtility (UnityEngine): screen point to a rect's local point, screen-space canvases.
-using UnityEngine;
-
 namespace UnityEngine
 {
 	public static class RectTransformUtility

@@ -1,6 +1,4 @@
 // Stand-in for Unity's Text (UnityEngine.UI) and TextAnchor (UnityEngine): a monospace text mesh handed to mesh effects, no rendering.
-using UnityEngine;
-
 namespace UnityEngine
 {
 	public enum TextAnchor
@@ -68,16 +66,6 @@ namespace UnityEngine.UI
 		{
 			get { return m_Alignment; }
 			set { m_Alignment = value; }
-		}
-
-		public bool supportRichText
-		{
-			get { return m_RichText; }
-			set
-			{
-				m_RichText = value;
-				Rebuild();
-			}
 		}
 
 		protected virtual void OnEnable()
@@ -151,11 +139,10 @@ namespace UnityEngine.UI
 			float x1 = x0 + width * cw;
 			float top = r.yMax - line * m_FontSize;
 			float bottom = top - m_FontSize;
-			Color32 c = color;
-			vh.AddVert(new UIVertex { position = new Vector3(x0, top, 0f), color = c });
-			vh.AddVert(new UIVertex { position = new Vector3(x1, top, 0f), color = c });
-			vh.AddVert(new UIVertex { position = new Vector3(x1, bottom, 0f), color = c });
-			vh.AddVert(new UIVertex { position = new Vector3(x0, bottom, 0f), color = c });
+			vh.AddVert(new UIVertex { position = new Vector3(x0, top, 0f) });
+			vh.AddVert(new UIVertex { position = new Vector3(x1, top, 0f) });
+			vh.AddVert(new UIVertex { position = new Vector3(x1, bottom, 0f) });
+			vh.AddVert(new UIVertex { position = new Vector3(x0, bottom, 0f) });
 		}
 
 		// Index of the '>' closing a rich-text tag (<b>, </i>, <color=#ff0000>, <size=20>...) that starts at i, else -1.
