@@ -266,7 +266,7 @@ namespace UniRx
 			}
 			else
 			{
-				ObservableLifecycleTrigger.Of(gameObject).destroyed += disposable.Dispose;
+				ObservableLifecycleTrigger.Of(gameObject).onDestroyed += disposable.Dispose;
 			}
 			return disposable;
 		}

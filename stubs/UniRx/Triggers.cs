@@ -12,7 +12,7 @@ namespace UniRx.Triggers
 		[NonSerialized]
 		internal Action disabled;
 		[NonSerialized]
-		internal Action destroyed;
+		internal Action onDestroyed;
 
 		internal static ObservableLifecycleTrigger Of(GameObject gameObject)
 		{
@@ -28,8 +28,8 @@ namespace UniRx.Triggers
 		void OnDestroy()
 		{
 			disabled?.Invoke();
-			var d = destroyed;
-			destroyed = null;
+			var d = onDestroyed;
+			onDestroyed = null;
 			d?.Invoke();
 		}
 	}

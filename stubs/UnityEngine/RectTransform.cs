@@ -5,11 +5,11 @@ namespace UnityEngine
 {
 	public sealed class RectTransform : Transform
 	{
-		internal Vector2 anchorMinField = new Vector2(0.5f, 0.5f);
-		internal Vector2 anchorMaxField = new Vector2(0.5f, 0.5f);
-		internal Vector2 pivotField = new Vector2(0.5f, 0.5f);
-		internal Vector2 sizeDeltaField = new Vector2(100f, 100f);
-		internal Vector2 anchoredPositionField;
+		public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
+		public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
+		public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
+		public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
+		public Vector2 anchoredPosition { get; set; }
 
 		internal RectTransform()
 		{
@@ -18,36 +18,6 @@ namespace UnityEngine
 		RectTransform ParentRect
 		{
 			get { return parentField as RectTransform; }
-		}
-
-		public Vector2 anchorMin
-		{
-			get { return anchorMinField; }
-			set { anchorMinField = value; }
-		}
-
-		public Vector2 anchorMax
-		{
-			get { return anchorMaxField; }
-			set { anchorMaxField = value; }
-		}
-
-		public Vector2 pivot
-		{
-			get { return pivotField; }
-			set { pivotField = value; }
-		}
-
-		public Vector2 sizeDelta
-		{
-			get { return sizeDeltaField; }
-			set { sizeDeltaField = value; }
-		}
-
-		public Vector2 anchoredPosition
-		{
-			get { return anchoredPositionField; }
-			set { anchoredPositionField = value; }
 		}
 
 		public Rect rect
@@ -61,9 +31,9 @@ namespace UnityEngine
 				else
 				{
 					var ps = p.rect;
-					size = new Vector2(ps.width * (anchorMaxField.x - anchorMinField.x), ps.height * (anchorMaxField.y - anchorMinField.y)) + sizeDeltaField;
+					size = new Vector2(ps.width * (anchorMax.x - anchorMin.x), ps.height * (anchorMax.y - anchorMin.y)) + sizeDelta;
 				}
-				return new Rect(-pivotField.x * size.x, -pivotField.y * size.y, size.x, size.y);
+				return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
 			}
 		}
 
@@ -74,24 +44,24 @@ namespace UnityEngine
 			if ((object)p == null)
 				return Vector2.zero;
 			var pr = p.rect;
-			float ax = anchorMinField.x + (anchorMaxField.x - anchorMinField.x) * pivotField.x;
-			float ay = anchorMinField.y + (anchorMaxField.y - anchorMinField.y) * pivotField.y;
+			float ax = anchorMin.x + (anchorMax.x - anchorMin.x) * pivot.x;
+			float ay = anchorMin.y + (anchorMax.y - anchorMin.y) * pivot.y;
 			return new Vector2(pr.x + pr.width * ax, pr.y + pr.height * ay);
 		}
 
-		internal override Vector3 LocalPosition
+		public override Vector3 localPosition
 		{
 			get
 			{
 				if ((object)ParentRect == null)
 					return localPositionField;
-				var a = AnchorReference() + anchoredPositionField;
+				var a = AnchorReference() + anchoredPosition;
 				return new Vector3(a.x, a.y, localPositionField.z);
 			}
 			set
 			{
 				localPositionField = value;
-				anchoredPositionField = new Vector2(value.x, value.y) - AnchorReference();
+				anchoredPosition = new Vector2(value.x, value.y) - AnchorReference();
 			}
 		}
 
@@ -100,9 +70,9 @@ namespace UnityEngine
 		{
 			var p = ParentRect;
 			if ((object)p == null)
-				return new Vector2(pivotField.x * Screen.width + local.x, pivotField.y * Screen.height + local.y);
-			var lp = LocalPosition;
-			return p.ScreenPoint(new Vector2(lp.x + localScaleField.x * local.x, lp.y + localScaleField.y * local.y));
+				return new Vector2(pivot.x * Screen.width + local.x, pivot.y * Screen.height + local.y);
+			var lp = localPosition;
+			return p.ScreenPoint(new Vector2(lp.x + localScale.x * local.x, lp.y + localScale.y * local.y));
 		}
 
 		public Rect GetScreenRect()

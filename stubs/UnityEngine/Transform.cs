@@ -16,8 +16,6 @@ namespace UnityEngine
 		[NonSerialized] internal Transform parentField;
 		[NonSerialized] internal List<Transform> children = new List<Transform>();
 		internal Vector3 localPositionField;
-		internal Quaternion localRotationField = Quaternion.identity;
-		internal Vector3 localScaleField = Vector3.one;
 
 		internal Transform()
 		{
@@ -92,7 +90,7 @@ namespace UnityEngine
 			{
 				rotation = rot;
 				var ps = (object)p == null ? Vector3.one : p.lossyScale;
-				localScaleField = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+				localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
 				position = pos;
 			}
 		}
@@ -105,9 +103,9 @@ namespace UnityEngine
 		internal void ReplaceWith(Transform t)
 		{
 			t.parentField = parentField;
-			t.LocalPosition = localPositionField;
-			t.localRotationField = localRotationField;
-			t.localScaleField = localScaleField;
+			t.localPosition = localPositionField;
+			t.localRotation = localRotation;
+			t.localScale = localScale;
 			if ((object)parentField != null)
 				parentField.children[parentField.children.IndexOf(this)] = t;
 			t.children = children;
@@ -139,46 +137,32 @@ namespace UnityEngine
 
 		// ---- local and world values ----
 
-		internal virtual Vector3 LocalPosition
+		public virtual Vector3 localPosition
 		{
 			get { return localPositionField; }
 			set { localPositionField = value; }
 		}
 
-		public Vector3 localPosition
-		{
-			get { return LocalPosition; }
-			set { LocalPosition = value; }
-		}
+		public Quaternion localRotation { get; set; } = Quaternion.identity;
 
-		public Quaternion localRotation
-		{
-			get { return localRotationField; }
-			set { localRotationField = value; }
-		}
-
-		public Vector3 localScale
-		{
-			get { return localScaleField; }
-			set { localScaleField = value; }
-		}
+		public Vector3 localScale { get; set; } = Vector3.one;
 
 		public Vector3 localEulerAngles
 		{
-			get { return localRotationField.eulerAngles; }
-			set { localRotationField = Quaternion.Euler(value); }
+			get { return localRotation.eulerAngles; }
+			set { localRotation = Quaternion.Euler(value); }
 		}
 
 		public Vector3 position
 		{
-			get { return (object)parentField == null ? LocalPosition : parentField.TransformPoint(LocalPosition); }
-			set { LocalPosition = (object)parentField == null ? value : parentField.InverseTransformPoint(value); }
+			get { return (object)parentField == null ? localPosition : parentField.TransformPoint(localPosition); }
+			set { localPosition = (object)parentField == null ? value : parentField.InverseTransformPoint(value); }
 		}
 
 		public Quaternion rotation
 		{
-			get { return (object)parentField == null ? localRotationField : parentField.rotation * localRotationField; }
-			set { localRotationField = (object)parentField == null ? value : Quaternion.Inverse(parentField.rotation) * value; }
+			get { return (object)parentField == null ? localRotation : parentField.rotation * localRotation; }
+			set { localRotation = (object)parentField == null ? value : Quaternion.Inverse(parentField.rotation) * value; }
 		}
 
 		public Vector3 eulerAngles
@@ -189,7 +173,7 @@ namespace UnityEngine
 
 		public Vector3 lossyScale
 		{
-			get { return (object)parentField == null ? localScaleField : Vector3.Scale(parentField.lossyScale, localScaleField); }
+			get { return (object)parentField == null ? localScale : Vector3.Scale(parentField.lossyScale, localScale); }
 		}
 
 		public Vector3 forward
@@ -204,28 +188,28 @@ namespace UnityEngine
 
 		public Vector3 TransformPoint(Vector3 point)
 		{
-			var p = LocalPosition + localRotationField * Vector3.Scale(localScaleField, point);
+			var p = localPosition + localRotation * Vector3.Scale(localScale, point);
 			return (object)parentField == null ? p : parentField.TransformPoint(p);
 		}
 
 		public Vector3 InverseTransformPoint(Vector3 point)
 		{
 			var p = (object)parentField == null ? point : parentField.InverseTransformPoint(point);
-			p = Quaternion.Inverse(localRotationField) * (p - LocalPosition);
-			return new Vector3(Div(p.x, localScaleField.x), Div(p.y, localScaleField.y), Div(p.z, localScaleField.z));
+			p = Quaternion.Inverse(localRotation) * (p - localPosition);
+			return new Vector3(Div(p.x, localScale.x), Div(p.y, localScale.y), Div(p.z, localScale.z));
 		}
 
 		public Vector3 TransformVector(Vector3 vector)
 		{
-			var v = localRotationField * Vector3.Scale(localScaleField, vector);
+			var v = localRotation * Vector3.Scale(localScale, vector);
 			return (object)parentField == null ? v : parentField.TransformVector(v);
 		}
 
 		public Vector3 InverseTransformVector(Vector3 vector)
 		{
 			var v = (object)parentField == null ? vector : parentField.InverseTransformVector(vector);
-			v = Quaternion.Inverse(localRotationField) * v;
-			return new Vector3(Div(v.x, localScaleField.x), Div(v.y, localScaleField.y), Div(v.z, localScaleField.z));
+			v = Quaternion.Inverse(localRotation) * v;
+			return new Vector3(Div(v.x, localScale.x), Div(v.y, localScale.y), Div(v.z, localScale.z));
 		}
 
 		public Vector3 TransformDirection(Vector3 direction)
@@ -236,7 +220,7 @@ namespace UnityEngine
 		public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
 		{
 			if (relativeTo == Space.Self)
-				localRotationField = localRotationField * Quaternion.AngleAxis(angle, axis);
+				localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
 			else
 				rotation = Quaternion.AngleAxis(angle, axis) * rotation;
 		}

@@ -11,31 +11,13 @@ namespace UnityEngine
 	[RequireComponent(typeof(RectTransform))]
 	public class Canvas : Behaviour
 	{
-		[SerializeField] private RenderMode m_RenderMode;
-
-		public RenderMode renderMode
-		{
-			get { return m_RenderMode; }
-			set { m_RenderMode = value; }
-		}
+		public RenderMode renderMode { get; set; }
 	}
 
 	public class CanvasGroup : Behaviour
 	{
-		[SerializeField] private float m_Alpha = 1f;
-		[SerializeField] private bool m_BlocksRaycasts = true;
-
-		public float alpha
-		{
-			get { return m_Alpha; }
-			set { m_Alpha = value; }
-		}
-
-		public bool blocksRaycasts
-		{
-			get { return m_BlocksRaycasts; }
-			set { m_BlocksRaycasts = value; }
-		}
+		public float alpha { get; set; } = 1f;
+		public bool blocksRaycasts { get; set; } = true;
 	}
 
 	public interface ICanvasRaycastFilter

@@ -11,19 +11,7 @@ namespace UnityEngine.UI
 			Filled
 		}
 
-		[SerializeField] private Sprite m_Sprite;
-		[SerializeField] private Type m_Type;
-
-		public Sprite sprite
-		{
-			get { return m_Sprite; }
-			set { m_Sprite = value; }
-		}
-
-		public Type type
-		{
-			get { return m_Type; }
-			set { m_Type = value; }
-		}
+		public Sprite sprite { get; set; }
+		public Type type { get; set; }
 	}
 }
