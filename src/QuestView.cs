@@ -321,6 +321,7 @@ public class QuestView : MonoBehaviour
             
             sq.AppendCallback(() => {
                 var newParent = Instantiate(parent, parent.transform.parent);
+                newParent.SetActive(true);
 
                 var fadingGraphics = parent.GetComponentsInChildren<Graphic>();
                 var movingGraphics = newParent.GetComponentsInChildren<Graphic>();

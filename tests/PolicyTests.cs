@@ -44,31 +44,31 @@ public class PolicyTests
 
 	// A first-line link redirects to a document whose div id the next line names; CSS classes give bold and
 	// italic (the last font-weight wins), list items their `content` bullet; a link wrapped over two lines is
-	// tappable on both, and not beside it.
+	// tappable on both, up to its last character and not beside it; link addresses are HTML-decoded.
 	[Fact]
 	public void RedirectStylesListsAndWrappedLinks()
 	{
 		var dir = Path.Combine(Path.GetTempPath(), "policy-test-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
-		var doc = new Uri(Path.Combine(dir, "doc.html")).AbsoluteUri;
-		File.WriteAllText(Path.Combine(dir, "doc.html"), "<div id=\"main\"><style type=\"text/css\">ul.l{list-style-type:none}"
+		var doc = new Uri(Path.Combine(dir, "doc&1.html")).AbsoluteUri;
+		File.WriteAllText(Path.Combine(dir, "doc&1.html"), "<div id=\"main\"><style type=\"text/css\">ul.l{list-style-type:none}"
 			+ ".l>li:before{content:\"\\0025cf \"}.b{font-weight:700}.i{font-style:italic}.n{font-weight:400}</style>"
 			+ "<p><span class=\"b\">Title</span></p><p><span class=\"b i\">bi</span><span class=\"b n\">plain</span><span>"
-			+ new string('x', 111) + "</span><a href=\"https://example.org/wrap\">wrapped link</a><span> after</span></p>"
+			+ new string('x', 111) + "</span><a href=\"https://example.org/wrap?x=1&amp;y=2\">wrapped link</a><span> after</span></p>"
 			+ "<ul class=\"l\"><li><span>item</span></li></ul></div>");
 		File.WriteAllText(Path.Combine(dir, "go.html"), "<div id=\"contents\"><style type=\"text/css\">.c{font-weight:700}</style>"
-			+ "<p><span>Go: </span><a href=\"" + doc + "\">en</a></p><p><span>main</span></p></div>");
-		// The text is 125 cells of 7 x 14 wide: "wrapped" ends line 0, " link" starts line 1.
-		var output = PlayerRun.Run("wait 2; screen; click text 403 183; click text -422 169; click text -366 169; click text 263 183",
+			+ "<p><span>Go: </span><a href=\"" + doc.Replace("&", "&amp;") + "\">en</a></p><p><span>main</span></p></div>");
+		// The text is 125 cells of 7 x 14 wide: "wrapped" ends line 0, " link" starts line 1 (its "k" at -406).
+		var output = PlayerRun.Run("wait 2; screen; click text 403 183; click text -406 169; click text -366 169; click text 263 183; click text -399 169",
 			null, "en_US.UTF-8", "--policy-url-en", new Uri(Path.Combine(dir, "go.html")).AbsoluteUri);
 		Directory.Delete(dir, true);
 		Assert.Contains("text header: <b>Title</b>", output);
 		Assert.Contains("text text: <i><b>bi</b></i>plainxxx", output);
 		Assert.Contains("x<color=#1155CCFF>wrapped link</color> after\\n\t● item", output);
 		var clicks = output.Split("> click text");
-		Assert.Contains("url: https://example.org/wrap", clicks[1]);
-		Assert.Contains("url: https://example.org/wrap", clicks[2]);
-		Assert.DoesNotContain("url:", clicks[3] + clicks[4]);
+		Assert.Contains("url: https://example.org/wrap?x=1&y=2\n", clicks[1]);
+		Assert.Contains("url: https://example.org/wrap?x=1&y=2\n", clicks[2]);
+		Assert.DoesNotContain("url:", clicks[3] + clicks[4] + clicks[5]);
 	}
 
 	[Fact]

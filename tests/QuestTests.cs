@@ -83,4 +83,22 @@ public class QuestTests
 			File.Delete(prefs);
 		}
 	}
+
+	// One shot finishes the chain's last bullseye quest and the pistol quest on show: the bullseye row, already
+	// hidden for good when its slide-out starts, still slides out, and the panel ends at no_more_quests.
+	[Fact]
+	public void QuestsFinishingTogetherAtTheChainsEndSlideOutToNoMoreQuests()
+	{
+		var prefs = PlayerRun.NewPrefsFile();
+		File.WriteAllText(prefs, "i\tPrivacyPolicyAccepted\t1\ni\tQuestNext\t8\ni\tQuestSlot0\t0\ni\tQuestSlot1\t7\n" +
+			"i\tQuestSlot2\t-1\ni\tQuestProgress0\t11\ni\tQuestProgress1\t9\n");
+		var output = PlayerRun.Run("click hide_main; click mode_fire; click range 0; wait 3; click shot; wait 0.1; screen; wait 2; screen", prefs);
+		File.Delete(prefs);
+		var s = Screens(output);
+		Assert.DoesNotContain("Exception", output);
+		Assert.Contains("HIT THE BULLSEYE 10 TIMES\ntext progress: 10 / 10", s[1]);
+		Assert.Contains("coin: 210\n", s[2]);
+		Assert.Contains("no_more_quests: No more quests", s[2]);
+		Assert.DoesNotContain("description", s[2]);
+	}
 }

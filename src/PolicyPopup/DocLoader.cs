@@ -228,12 +228,12 @@ public class DocLoader : MonoBehaviour
                     if (isFirstLine) //first line with href define the redirect link to appropriate localized privacy policy
                     {
                         isRedirect = true;
-                        redirectUrl = href.value;
+                        redirectUrl = WebUtility.HtmlDecode(href.value);
                         break;
                     }
                     else //other links are usual external hyperlinks
                     {
-                        hrefValues.Enqueue(href.value);
+                        hrefValues.Enqueue(WebUtility.HtmlDecode(href.value));
                         paragraph += AddHrefColorTag(text);
                     }
                 }
@@ -356,7 +356,7 @@ public class DocLoader : MonoBehaviour
         {
             int tagEndIndex = finalText.IndexOf(CloseHrefColorTag, tagIndex) + CloseHrefColorTag.Length;
             string href = hrefValues.Dequeue();
-            hrefContainer.AddHref(tagIndex, tagEndIndex, href);
+            hrefContainer.AddHref(tagIndex, tagEndIndex - 1, href);
 
             tagStart = tagEndIndex;
             tagIndex = finalText.IndexOf(OpenHrefColorTag, tagStart);
