@@ -94,24 +94,38 @@ public class PolicyTests
 		Assert.Contains("text no_connection: No internet connection", screens[2]);
 	}
 
-	// A server that never answers: loading until 10 s, then the error window in the player's language (whose
-	// URL was the one asked); its button loads again, with a new 10 s.
+	// A loopback server that does not answer the first request: loading until 10 s (real time while it is
+	// pending), then the error window in the player's language (whose URL was the one asked); its button loads
+	// again, and the answered document shows within a frame's time of its arrival.
 	[Fact]
-	public void SilentServerTimesOutToTheErrorWindowAndRetryLoadsAgain()
+	public void SilentServerTimesOutToTheErrorWindowAndRetryLoadsTheAnswer()
 	{
 		var server = new TcpListener(IPAddress.Loopback, 0);
 		server.Start();
+		var body = System.Text.Encoding.UTF8.GetBytes("<div id=\"contents\"><style type=\"text/css\">.c{font-weight:700}</style>"
+			+ "<p><span>Заголовок</span></p><p><span>Текст</span></p></div>");
+		System.Threading.Tasks.Task.Run(() =>
+		{
+			using var silent = server.AcceptTcpClient();
+			using var client = server.AcceptTcpClient();
+			var stream = client.GetStream();
+			var request = new byte[4096];
+			stream.Read(request, 0, request.Length);
+			stream.Write(System.Text.Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n"));
+			stream.Write(body);
+		});
 		try
 		{
 			var url = "http://127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port + "/";
-			var output = PlayerRun.Run("wait 5; screen; wait 6; screen; click try_again; wait 5; screen; wait 6; screen",
+			var started = DateTime.UtcNow;
+			var output = PlayerRun.Run("wait 5; screen; wait 6; screen; click try_again; wait 1; screen",
 				null, "ru_RU.UTF-8", "--policy-url-ru", url);
+			Assert.True(DateTime.UtcNow - started > TimeSpan.FromSeconds(9));
 			var screens = output.Split("--- screen ---");
 			Assert.Equal("\n---\n", screens[1].Substring(0, 5).Replace("\r", ""));
 			Assert.Contains("text no_connection: Нет подключения к интернету", screens[2]);
 			Assert.Contains("text try_again_text: Повторить", screens[2]);
-			Assert.DoesNotContain("no_connection", screens[3]);
-			Assert.Contains("no_connection", screens[4]);
+			Assert.Contains("text header: Заголовок\ntext text: Текст", screens[3]);
 		}
 		finally
 		{

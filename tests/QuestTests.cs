@@ -59,9 +59,9 @@ public class QuestTests
 			// their quests and the chain's last two come; pistol shots do not count for the submachine gun.
 			var b = PlayerRun.Run("wait 2; click quests; screen; click show_camo; click camo 2; wait 1; click BtnOk; wait 3; screen; " +
 				"click camo 1; wait 1; click BtnOk; wait 2; click ads_game; wait 1; click BtnOk; wait 3; " +
-				"click hide_camo; click hide_main; click mode_fire; click range 0; wait 3; " + Repeat(2, "click shot; wait 0.3") + "wait 2; screen; " +
+				"click hide_camo; wait 0.5; click hide_main; click mode_fire; click range 0; wait 3; " + Repeat(2, "click shot; wait 0.3") + "wait 2; screen; " +
 				"click back_gamemode; wait 2; click show_weapons; click choose 1; wait 1; click BtnOk; wait 1; click choose 1; wait 1; " +
-				"click hide_weapons; click hide_main; click mode_fire; click range 0; wait 3; " + Repeat(20, "click shot; wait 0.2") +
+				"click hide_weapons; wait 0.5; click hide_main; click mode_fire; click range 0; wait 3; " + Repeat(20, "click shot; wait 0.2") +
 				"click reload_fire; wait 3; " + Repeat(10, "click shot; wait 0.2") + "wait 3; screen", prefs);
 			Assert.DoesNotContain("Exception", b);
 			var s = Screens(b);

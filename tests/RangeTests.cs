@@ -118,7 +118,7 @@ public class RangeTests
 		HandsProbe.got.Clear();
 		var log = new List<string>();
 		// Weapon 2 (a rifle) unlocked by an ad, with the red dot (scope 0).
-		PlayerRun.RunHere(PlayerRun.NewPrefsFile(), PlayerRun.Accept, Check("probe"), "click show_weapons; click choose 2; click BtnOk; wait 3; click choose 2; click hide_weapons; click show_edit; click part 7; click hide_edit; "
+		PlayerRun.RunHere(PlayerRun.NewPrefsFile(), PlayerRun.Accept, Check("probe"), "click show_weapons; click choose 2; click BtnOk; wait 3; click choose 2; click hide_weapons; click show_edit; click part 7; click hide_edit; wait 0.5; "
 			+ "click hide_main; click mode_fire; wait 1; click range 0; wait 2", Check("in"), "click shot; wait 0.3; drag TouchPadWeapon 900 0; wait 1; click shot; wait 0.5", Check("decals"),
 			"click aim; wait 1", Check("aim"), "click aim; wait 1", Check("scenes"));
 		Action Check(string n) => () =>

@@ -48,9 +48,11 @@ public class ShopTests
 	[Fact]
 	public void PopupClosesUnpaidAndTooFewCoinsOfferAnAd()
 	{
-		var o = PlayerRun.Run(PlayerRun.Accept + Ad + "click show_edit; wait 0.5; click part 6; click BtnNo; wait 0.5; screen; "
+		// The open popup takes every click: a second ads_game does not open it again over a stopped time.
+		var o = PlayerRun.Run(PlayerRun.Accept + "click ads_game; click ads_game; click BtnNo; " + Ad + "click show_edit; wait 0.5; click part 6; click BtnNo; wait 0.5; screen; "
 			+ "click part 6; key Escape; wait 1; screen; click show_edit; wait 0.5; click part 2; screen; click BtnOk; wait 2; screen; click part 2; screen");
 		var s = Screens(o);
+		Assert.Contains("not hit: ads_game", s[1]);
 		Assert.Contains("text coin: 50", s[1]);
 		Assert.Contains("text cost: 50", s[1]);
 		Assert.DoesNotContain("message", s[1] + s[2]);
@@ -63,7 +65,7 @@ public class ShopTests
 	[Fact]
 	public void PartsAndCamoAreEquippedOnTheWeaponOnShow()
 	{
-		var o = PlayerRun.RunHere(PlayerRun.NewPrefsFile(), PlayerRun.Accept + Ad + Ad + Ad + "click show_edit; wait 0.5; screen; click part 1; click part 7; click part 6; click BtnOk; wait 0.5; "
+		var o = PlayerRun.RunHere(PlayerRun.NewPrefsFile(), PlayerRun.Accept + Ad + Ad + Ad + "click show_edit; wait 0.5; screen; click part 1; click part 8; click part 7; click part 6; click BtnOk; wait 0.5; "
 			+ "click part 6; click part 5; click BtnOk; wait 2; click part 5; click hide_edit; wait 0.5; click show_camo; wait 0.5; click camo 2; click BtnOk; wait 2; click camo 2; "
 			+ "click hide_camo; wait 0.5; click hide_main; wait 1; screen; " + Shot, (Action)(() =>
 			{
@@ -83,6 +85,8 @@ public class ShopTests
 			(Action)(() => Assert.Equal("camo_2", Shown.GetComponentInChildren<MeshRenderer>().material.name)));
 		var s = Screens(o);
 		Assert.DoesNotContain("button part 3", s[1]);
+		// The pistol shows no part 8: nothing is clicked in its place.
+		Assert.Contains("no active object: part 8", s[2]);
 		Assert.Contains("button part 5", s[1]);
 		Assert.Contains("text ammo_edit: 12/12", s[2]);
 		Assert.Contains("button laser_edit", s[2]);
@@ -139,6 +143,23 @@ public class ShopTests
 		Assert.Contains("button laser_edit", s[1]);
 		Assert.Contains("sound: choose", s[2]);
 		Assert.DoesNotContain("message", s[2]);
+	}
+
+	// Equipping is saved at pause, quit or a scene change: a copy of the saved file taken before the app goes to the
+	// background lacks the laser, one taken after it has it.
+	[Fact]
+	public void PausingSavesTheProgress()
+	{
+		var prefs = PlayerRun.NewPrefsFile();
+		PlayerRun.RunHere(prefs, PlayerRun.Accept + "click show_edit; wait 0.5; click part 1; wait 0.5", (Action)(() => File.Copy(prefs, prefs + ".before")),
+			"pause", (Action)(() => File.Copy(prefs, prefs + ".after")));
+		foreach (var copy in new[] { ".before", ".after" })
+		{
+			var o = PlayerRun.RunHere(prefs + copy, "wait 2; click hide_main; wait 1; screen");
+			File.Delete(prefs + copy);
+			Assert.Equal(copy == ".after", o.Contains("button laser_edit"));
+		}
+		File.Delete(prefs);
 	}
 
 	[Fact]

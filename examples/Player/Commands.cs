@@ -64,6 +64,9 @@ namespace Player
 				case "screen":
 					Screen();
 					return;
+				case "pause":
+					Engine.SendApplicationPause();
+					return;
 				case "key":
 					Input.QueueKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true));
 					Frames(2);
@@ -109,11 +112,11 @@ namespace Player
 			Frames(2);
 		}
 
-		// A VButton's nameObject and id, else the name of an active object.
+		// A VButton's nameObject and id, else the name of an active object that is no VButton.
 		static GameObject Find(string name, int id)
 		{
 			var b = Object.FindObjectsOfType<VButton>().FirstOrDefault(x => x.nameObject == name && x.id == id && x.gameObject.activeInHierarchy);
-			var go = b != null ? b.gameObject : Object.FindObjectsOfType<Transform>().Where(t => t.name == name && t.gameObject.activeInHierarchy).Select(t => t.gameObject).FirstOrDefault();
+			var go = b != null ? b.gameObject : Object.FindObjectsOfType<Transform>().Where(t => t.name == name && t.GetComponent<VButton>() == null && t.gameObject.activeInHierarchy).Select(t => t.gameObject).FirstOrDefault();
 			if (go == null)
 				Console.Out.WriteLine("no active object: " + name + (id != 0 ? " " + id : ""));
 			return go;

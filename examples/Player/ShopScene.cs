@@ -148,7 +148,7 @@ namespace Player
 				B.Lock("range", i, rangePanel, -200 + 200 * i, 0);
 
 			QuestPanel(canvas);
-			var popup = B.Img("AdsPopup", canvas, 0, 0, 600, 300).gameObject.Add<VAdsPopup>();
+			var popup = B.Img("AdsPopup", canvas, 0, 0, 1280, 720).gameObject.Add<VAdsPopup>();
 			popup.isScene = true;
 			popup.messageText = B.Txt("message", popup.transform, 0, 50, 560, 150);
 			B.Btn("BtnOk", popup.transform, -100, -100).onClick.AddListener(popup.BtnOk);
@@ -233,28 +233,28 @@ namespace Player
 			view.notificationOn = Sprite("quests_on");
 			view.blinkTotal = 0.5f;
 			view.openCloseQuestPanel.image.sprite = view.notificationOff;
-			var panel = B.Img("QuestPanel", canvas, 0, 0, 700, 500);
+			var panel = B.Img("QuestPanel", canvas, -445, -20, 370, 440);
 			view.questPanel = panel.gameObject;
 			view.singleViews = new QuestView.SingleQuestView[3];
 			for (int i = 0; i < 3; i++)
 			{
-				var row = B.Rect("quest_" + i, panel.transform, 0, 150 - 150 * i, 660, 130);
-				var description = B.Txt("description", row, 0, 20, 600, 60);
-				var bottom = B.Rect("bottom", row, 0, -40, 660, 40);
+				var row = B.Rect("quest_" + i, panel.transform, 0, 150 - 150 * i, 350, 130);
+				var description = B.Txt("description", row, -20, 20, 300, 60);
+				var bottom = B.Rect("bottom", row, 0, -40, 350, 40);
 				bottom.gameObject.Add<VerticalLayoutGroup>();
-				var done = B.Img("done", row, 300, 20, 40, 40);
+				var done = B.Img("done", row, 150, 20, 40, 40);
 				done.sprite = Sprite("done");
 				view.singleViews[i] = new QuestView.SingleQuestView
 				{
 					parent = row.gameObject,
 					descriptionText = description,
 					bottomLayout = bottom,
-					progressText = B.Txt("progress", bottom, -200, 0, 200, 40),
-					rewardText = B.Txt("reward", bottom, 200, 0, 200, 40),
+					progressText = B.Txt("progress", bottom, -90, 0, 160, 40),
+					rewardText = B.Txt("reward", bottom, 90, 0, 160, 40),
 					isDoneCheckmark = done.gameObject
 				};
 			}
-			view.noMoreQuests = B.Txt("no_more_quests", panel.transform, 0, 0, 600, 60).gameObject;
+			view.noMoreQuests = B.Txt("no_more_quests", panel.transform, 0, 0, 340, 60).gameObject;
 			view.noMoreQuests.Add<CymeFen.DLocalizeMe>().code = "no_more_quests";
 			panel.gameObject.SetActive(false);
 		}

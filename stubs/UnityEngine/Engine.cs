@@ -100,6 +100,16 @@ namespace UnityEngine
 					Call(b, Lifecycle.OnApplicationQuit);
 		}
 
+		// The app goes to the background and comes back: OnApplicationPause for each active script, with true then
+		// false; the scripts' handlers take no argument, so each is called twice.
+		public static void SendApplicationPause()
+		{
+			for (int i = 0; i < 2; i++)
+				foreach (var b in behaviours.ToArray())
+					if (b.awoken && b.isActiveAndEnabled && IsLive(b.gameObject))
+						Call(b, Lifecycle.OnApplicationPause);
+		}
+
 		static void RunStarts()
 		{
 			foreach (var b in behaviours.ToArray())
@@ -124,7 +134,7 @@ namespace UnityEngine
 
 		// ---- lifecycle ----
 
-		internal enum Lifecycle { Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy, OnApplicationQuit }
+		internal enum Lifecycle { Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy, OnApplicationQuit, OnApplicationPause }
 
 		static readonly Dictionary<Type, MethodInfo[]> methodCache = new Dictionary<Type, MethodInfo[]>();
 

@@ -84,7 +84,8 @@ namespace UnityEngine.EventSystems
 		}
 
 		// Active in hierarchy; its Graphics (if any) take raycasts; every raycast filter and CanvasGroup on it and its
-		// parents lets the point through.
+		// parents lets the point through; and the topmost Graphic that takes the point (the last in hierarchy order
+		// under the same root) is the target's or one of its children's, so a Graphic drawn over it blocks it.
 		private static bool IsHit(GameObject target, Vector2 screenPos)
 		{
 			if (target == null || !target.activeInHierarchy)
@@ -96,7 +97,31 @@ namespace UnityEngine.EventSystems
 			{
 				return false;
 			}
-			for (Transform t = target.transform; t != null; t = t.parent)
+			if (!LetsThrough(target.transform, screenPos))
+			{
+				return false;
+			}
+			Graphic top = null;
+			foreach (Graphic g in target.transform.root.GetComponentsInChildren<Graphic>())
+			{
+				if (g.enabled && g.raycastTarget && g.rectTransform.GetScreenRect().Contains(screenPos) && LetsThrough(g.transform, screenPos))
+				{
+					top = g;
+				}
+			}
+			for (Transform t = top != null ? top.transform : null; t != null; t = t.parent)
+			{
+				if (t == target.transform)
+				{
+					return true;
+				}
+			}
+			return top == null;
+		}
+
+		private static bool LetsThrough(Transform from, Vector2 screenPos)
+		{
+			for (Transform t = from; t != null; t = t.parent)
 			{
 				foreach (Component c in t.GetComponents<Component>())
 				{

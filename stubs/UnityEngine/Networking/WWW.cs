@@ -1,5 +1,6 @@
 // Stand-in for Unity's WWW (UnityEngine): fetches an http(s) URL in the background or reads a file:// URL;
 // a coroutine that yields it waits until isDone, which is never before the frame after the request (as a real download).
+// A frame takes real time: while a request is pending, isDone waits for it up to one frame's time, once a frame.
 using System;
 using System.IO;
 using System.Net.Http;
@@ -10,6 +11,7 @@ namespace UnityEngine
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		static readonly HttpClient client = new HttpClient();
+		static int waitedFrame = -1;
 		readonly Task task;
 		readonly int startFrame = Time.frameCount;
 		string textResult = "", errorResult;
@@ -61,7 +63,15 @@ namespace UnityEngine
 
 		public bool isDone
 		{
-			get { return task.IsCompleted && Time.frameCount > startFrame; }
+			get
+			{
+				if (!task.IsCompleted && waitedFrame != Time.frameCount)
+				{
+					waitedFrame = Time.frameCount;
+					task.Wait(TimeSpan.FromSeconds(Time.unscaledDeltaTime));
+				}
+				return task.IsCompleted && Time.frameCount > startFrame;
+			}
 		}
 
 		public string text
