@@ -41,8 +41,18 @@ public class EscapeBehaviour : MonoBehaviour
             return;
         }
 
-        // Entries leave the stack only here. Enabling a component again pushes it again.
+        // Entries leave the stack only here. Enabling a component again pushes it again. Entries of
+        // components destroyed or disabled since are dropped: the latest live one is handled.
         var eb = EscapeStack.Pop();
+        while (!eb || !eb.isActiveAndEnabled)
+        {
+            if (EscapeStack.Count == 0)
+            {
+                return;
+            }
+
+            eb = EscapeStack.Pop();
+        }
         switch (eb.escapeReaction)
         {
             case EscapeReaction.Quit:

@@ -270,7 +270,7 @@ public class GameMode : MonoBehaviour
 			SetStart();
 			VSound.Play("choose", false, true, true, 1f);
 			ShowWeaponPad();
-		}).AddTo(this);
+		}).AddTo(dis);
 
 		#region RELOAD
 		VButton.onClick.Where(x => x.nameObject == "reload_edit" || x.nameObject == "reload_fire")
@@ -425,7 +425,7 @@ public class GameMode : MonoBehaviour
 				blinkerImage.gameObject.SetActive(false);
 			});
 
-		}).AddTo(this);
+		}).AddTo(dis);
 		#endregion
 
 		#region SHOP CONTENT
@@ -652,7 +652,7 @@ public class GameMode : MonoBehaviour
 		Setting.Instance.COIN.Subscribe(x =>
 		{
 			VTextValue.FindText("coin").value.Value = x;
-		}).AddTo(this);
+		}).AddTo(dis);
 
 		VButton.onClick.Where(x => x.nameObject == "ads_game")
 		.Subscribe(_ =>
@@ -665,7 +665,7 @@ public class GameMode : MonoBehaviour
 				Setting.Instance.SaveProgress();
 				QuestManager.Instance.RegisterProgress(QuestManager.QuestType.VideoAds);
 			}).AddTo(VAdsPopup.disPopup);
-		}).AddTo(this);
+		}).AddTo(dis);
     }
 	#region Init
 
@@ -1160,7 +1160,7 @@ public class GameMode : MonoBehaviour
 	private void ManyScene()
 	{
 		AdmobController.Instance.ShowEvent(AdmobController.AdsEvent.SceneAndPopup);
-		Observable.EveryUpdate().TakeUntilDisable(this.gameObject).Subscribe(_ =>
+		Observable.EveryUpdate().TakeUntilDisable(this).Subscribe(_ =>
 		{
 			if (Input.GetKeyUp(KeyCode.Escape))
 			{

@@ -12,11 +12,11 @@ public static class GameObjectExtensions
 
     public static void DontDestroyOnLoad(this GameObject go, bool preventCopiesWithSameName = false)
     {
-        // Tracked objects that were destroyed compare false and are skipped. When a live tracked
-        // object shares the name and the flag is set, the incoming object is destroyed instead of
-        // kept.
+        // Tracked objects that were destroyed compare false and are skipped, and so is the incoming
+        // object itself. When another live tracked object shares the name and the flag is set, the
+        // incoming object is destroyed instead of kept.
         if (preventCopiesWithSameName &&
-            ddolObjects.Any(o => o && o.name.Equals(go.name)))
+            ddolObjects.Any(o => o && o != go && o.name.Equals(go.name)))
         {
             Object.DestroyImmediate(go);
         }

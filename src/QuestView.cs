@@ -24,7 +24,7 @@ public class QuestView : MonoBehaviour
 
     public static QuestView Instance {
         get {
-            m_instance = m_instance ?? FindObjectOfType<QuestView>();
+            m_instance = m_instance ? m_instance : FindObjectOfType<QuestView>();
             return m_instance;
         }
     }
@@ -349,7 +349,7 @@ public class QuestView : MonoBehaviour
                 var appearingSq = DOTween.Sequence();
                 appearingSq.AppendCallback(() =>
                 {
-                    newParent.SetActive(false);
+                    Destroy(newParent);
                     parent.SetActive(!IsPermanentlyHidden);
                 });
                 

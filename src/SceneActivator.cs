@@ -12,9 +12,13 @@ public class SceneActivator : MonoBehaviour {
     
     void Start() {
         m_scene = gameObject.scene;
-        SetObjectsActive(false);
+        SetObjectsActive(SceneManager.GetActiveScene().buildIndex == m_scene.buildIndex);
         
         SceneManager.activeSceneChanged += OnActiveSceneChanged;
+    }
+
+    void OnDestroy() {
+        SceneManager.activeSceneChanged -= OnActiveSceneChanged;
     }
 
     private void SetObjectsActive(bool flag) {

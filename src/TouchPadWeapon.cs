@@ -173,7 +173,7 @@ public class TouchPadWeapon : MonoBehaviour {
 
 			  if (!isAim.Value)
 			  {
-				  gameMode.mainWeaponTrans.LookAt(hit.point);
+				  gameMode.mainWeaponTrans.LookAt(hit.collider != null ? hit.point : camWeapon.transform.position + (rayCasterTrans.position - camWeapon.transform.position) * 1000);
 			  }
 			  else
 			  { 

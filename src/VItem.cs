@@ -74,7 +74,7 @@ public class VItem : MonoBehaviour
     public void DestroyItem()
     {
         destroyEvent.OnNext(this);
-        Destroy(this);
+        Destroy(gameObject);
     }
 
     public RectTransform GetRect(string nameObject = "self")

@@ -15,10 +15,10 @@ public class VPool : MonoBehaviour
     {
         poolList = new List<Pool>(poolSetupList);
 
-        VItem.destroyEvent.Subscribe(x => { RemoveItem(x); });
+        VItem.destroyEvent.Subscribe(x => { RemoveItem(x); }).AddTo(this);
 
         if (timeAutoClearPool > 0)
-            Observable.Interval(TimeSpan.FromSeconds(10)).Subscribe(_ => { ClearNotUseItemPool(); });
+            Observable.Interval(TimeSpan.FromSeconds(10)).Subscribe(_ => { ClearNotUseItemPool(); }).AddTo(this);
     }
 
     private static VItem AddItem(Pool pool)

@@ -46,7 +46,7 @@ public class VSound : MonoBehaviour
         newAudioS.clip = newClip;
         newAudioS.playOnAwake = false;
         newAudioS.mute = !VPreferences.soundEnabled.Value;
-        newSoundStash.name = newClip.name;
+        newSoundStash.name = clipName;
 
         for (var i = 1; i <= clips.Count; i++)
         {
@@ -79,6 +79,7 @@ public class VSound : MonoBehaviour
 
         if (find != null)
         {
+            find.source.loop = isLoop;
             find.source.pitch = pinch;
             find.source.Play();
         }

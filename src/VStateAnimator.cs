@@ -41,6 +41,7 @@ public class VStateAnimator : MonoBehaviour
     public void Change()
     {
         var tmpState = Mathf.FloorToInt(stateValue.Value);
+        if (tmpState > 0 && tmpState == stateList.Count - 1 && stateValue.Value == tmpState) tmpState--;
 
         if (stateList.Count <= tmpState + 1 || stateValue.Value < 0)
         {

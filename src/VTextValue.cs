@@ -75,7 +75,7 @@ public class VTextValue : MonoBehaviour
     {
         VTextValue[] All = Resources.FindObjectsOfTypeAll<VTextValue>();
         var found = All.FirstOrDefault(x => x.nameText == nameText);
-        found.Init();
+        found?.Init();
         return found;
     }
 }

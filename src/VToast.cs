@@ -60,7 +60,7 @@ public class VToast : MonoBehaviour
         canvasGroup.DOFade(1, animaTime).SetUpdate(true);
         
         // TakeUntilDisable drops the pending fade-out if the object is disabled first.
-        Observable.Timer(TimeSpan.FromSeconds( showTime))
+        Observable.Timer(TimeSpan.FromSeconds( showTime), Scheduler.MainThreadIgnoreTimeScale)
             .TakeUntilDisable(this)
             .Subscribe(_ =>
             {

@@ -43,10 +43,10 @@ public class VUIAnimator : MonoBehaviour
 
     public void Animation(int x)
     {
-        if (stateList[state.Value].active) { gameObject.SetActive(true); }
-        if (posTween != null && posTween.IsPlaying()) { posTween.Pause(); }
-        if (scaleTween != null && scaleTween.IsPlaying()) { scaleTween.Pause(); }
-        if (colorTween != null && colorTween.IsPlaying()) { colorTween.Pause(); }
+        if (stateList.Count > x && stateList[x].active) { gameObject.SetActive(true); }
+        if (posTween != null && posTween.IsPlaying()) { posTween.Kill(); }
+        if (scaleTween != null && scaleTween.IsPlaying()) { scaleTween.Kill(); }
+        if (colorTween != null && colorTween.IsPlaying()) { colorTween.Kill(); }
 
         Ease ease = stateList.Count > x ? stateList[x].ease : DOTween.defaultEaseType;
         var time = stateList.Count > x ? stateList[x].time : TIME_DEFAULT;
@@ -79,9 +79,9 @@ public class VUIAnimator : MonoBehaviour
             }
         }
 
-        posTween.OnComplete(() =>
+        posTween?.OnComplete(() =>
         {
-            if (!stateList[state.Value].active && Application.isPlaying)
+            if (stateList.Count > state.Value && !stateList[state.Value].active && Application.isPlaying)
             {
                 gameObject.SetActive(false);
             }
@@ -102,14 +102,14 @@ public class VUIAnimator : MonoBehaviour
     public static void SetDefault(string nameAnim)
     {
         var All = Resources.FindObjectsOfTypeAll<VUIAnimator>()
-            .Where(x => x.nameAnimator == nameAnim && x.stateList.Count > 0)
+            .Where(x => x.nameAnimator == nameAnim && x.stateList.Count > 0 && x.rectTrans != null)
             .ToList();
 
         foreach (var A in All)
         {
-            A.rectTrans.anchoredPosition = A.stateList[0].pos;
-            A.rectTrans.localScale = A.stateList[0].scale;
-            A.image.color = A.stateList[0].color;
+            if (A.stateList[0].pos != Vector2.one * -1f) A.rectTrans.anchoredPosition = A.stateList[0].pos;
+            if (A.stateList[0].scale != Vector3.one * -1f) A.rectTrans.localScale = A.stateList[0].scale;
+            if (A.stateList[0].color != default(Color)) A.image.color = A.stateList[0].color;
             A.state.Value = 0;
         }
     }

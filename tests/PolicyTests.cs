@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using CymeFen;
@@ -80,18 +81,35 @@ public class PolicyTests
 		Assert.Contains("<color=#1155CCFF>contact us</color>", output);
 	}
 
-	// A document that downloads but does not parse counts as failed: the error window, whose button loads again.
+	// A document that downloads but does not parse (no style, a tag it does not know, one paragraph only) counts as
+	// failed: the error window, whose button loads again, till the document is mended.
 	[Fact]
 	public void UnparsableDocumentShowsTheErrorWindowAndRetryLoadsAgain()
 	{
 		var file = Path.Combine(Path.GetTempPath(), "policy-bad-" + Guid.NewGuid().ToString("N") + ".html");
-		File.WriteAllText(file, "<div id=\"contents\"><p><span>no style</span></p></div>");
-		var output = PlayerRun.Run("wait 1; screen; click try_again; wait 1; screen", null, "en_US.UTF-8", "--policy-url-en", new Uri(file).AbsoluteUri);
-		File.Delete(file);
+		const string Styled = "<div id=\"contents\"><style type=\"text/css\">.c{font-weight:700;}</style>";
+		Func<string, Action> write = body => () => File.WriteAllText(file, body);
+		write("<div id=\"contents\"><p><span>no style</span></p></div>")();
+		Environment.SetEnvironmentVariable("POLICY_URL_EN", new Uri(file).AbsoluteUri);
+		string output;
+		try
+		{
+			output = PlayerRun.RunHere(PlayerRun.NewPrefsFile(), "wait 1; screen", write(Styled + "<p><span>Head</span></p><p><span>Body</span></p><h1>x</h1></div>"),
+				"click try_again; wait 1; screen", write(Styled + "<p><span>Head only</span></p></div>"), "click try_again; wait 1; screen",
+				write(Styled + "<p><span class=\"c\">Head</span></p><p><span>Body</span></p></div>"), "click try_again; wait 1; screen");
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("POLICY_URL_EN", null);
+			File.Delete(file);
+		}
 		var screens = output.Split("--- screen ---");
-		Assert.Contains("text no_connection: No internet connection", screens[1]);
-		Assert.Contains("Wrong Tag!", screens[1].Substring(screens[1].IndexOf("> click try_again")));
-		Assert.Contains("text no_connection: No internet connection", screens[2]);
+		Assert.Contains("Wrong Tag!", screens[0]);
+		Assert.Contains("Unknown Tag: <b><h1></b>", screens[1]);
+		foreach (var error in screens.Skip(1).Take(3))
+			Assert.Contains("text no_connection: No internet connection", error);
+		Assert.Contains("text header: <b>Head</b>", screens[4]);
+		Assert.Contains("text text: Body", screens[4]);
 	}
 
 	// A loopback server that does not answer the first request: loading until 10 s (real time while it is

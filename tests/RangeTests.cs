@@ -120,7 +120,7 @@ public class RangeTests
 		// Weapon 2 (a rifle) unlocked by an ad, with the red dot (scope 0).
 		PlayerRun.RunHere(PlayerRun.NewPrefsFile(), PlayerRun.Accept, Check("probe"), "click show_weapons; click choose 2; click BtnOk; wait 3; click choose 2; click hide_weapons; click show_edit; click part 7; click hide_edit; wait 0.5; "
 			+ "click hide_main; click mode_fire; wait 1; click range 0; wait 2", Check("in"), "click shot; wait 0.3; drag TouchPadWeapon 900 0; wait 1; click shot; wait 0.5", Check("decals"),
-			"click aim; wait 1", Check("aim"), "click aim; wait 1", Check("scenes"));
+			"drag TouchPadWeapon 0 1600; wait 0.5", Check("sky"), "drag TouchPadWeapon 0 -1600; wait 0.5; click aim; wait 1", Check("aim"), "click aim; wait 1", Check("scenes"));
 		Action Check(string n) => () =>
 		{
 			var gm = Object.FindObjectOfType<GameMode>();
@@ -142,6 +142,12 @@ public class RangeTests
 					return;
 				case "decals":
 					Assert.Equal(new[] { "10", "Wall" }, GameObject.FindGameObjectsWithTag("decal").Select(d => d.transform.parent.name).OrderBy(x => x));
+					return;
+				case "sky":
+					// Looking over the wall the aim ray hits nothing: the weapon turns along it.
+					var ray = gm.touchPadWeapon.rayCasterTrans.position - cam.transform.position;
+					Assert.False(Physics.Raycast(cam.transform.position, ray, out _));
+					Assert.True((gm.mainWeaponTrans.forward - ray.normalized).magnitude < 0.2f);
 					return;
 				case "aim":
 					Assert.Equal((25f, false, 1), (cam.fieldOfView, Root("Crosshair").activeInHierarchy, gm.numEquipScope.Value));
@@ -277,16 +283,21 @@ public class RangeTests
 	{
 		Engine.Reset();
 		var custom = 0;
+		EscapeBehaviour e = null;
 		SceneManager.RegisterScene(0, "esc", () =>
 		{
-			foreach (var r in new[] { EscapeBehaviour.EscapeReaction.Quit, EscapeBehaviour.EscapeReaction.None, EscapeBehaviour.EscapeReaction.Custom })
+			foreach (var r in new[] { EscapeBehaviour.EscapeReaction.Quit, EscapeBehaviour.EscapeReaction.None, EscapeBehaviour.EscapeReaction.Custom, EscapeBehaviour.EscapeReaction.Custom })
 			{
-				var e = new GameObject("esc").AddComponent<EscapeBehaviour>();
+				e = new GameObject("esc").AddComponent<EscapeBehaviour>();
 				e.escapeReaction = r;
 				e.escapeCustomEvent.AddListener(() => custom++);
 			}
 		});
 		SceneManager.LoadScene(0);
+		Engine.RunFrame(1f / 60);
+		// The panel on top is hidden by other means: its entry is passed over.
+		e.escapeCustomEvent.AddListener(() => custom += 10);
+		e.gameObject.SetActive(false);
 		for (int press = 1; press <= 2; press++)
 		{
 			Input.QueueKey(KeyCode.Escape);

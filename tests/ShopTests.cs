@@ -162,6 +162,22 @@ public class ShopTests
 		File.Delete(prefs);
 	}
 
+	// The shop's script disabled and enabled again: the ad button answers once, a range is entered.
+	[Fact]
+	public void ShopEnabledAgainAnswersTheAdButtonOnceAndEntersARange()
+	{
+		var o = PlayerRun.RunHere(PlayerRun.NewPrefsFile(), PlayerRun.Accept, (Action)(() =>
+		{
+			var mode = Object.FindObjectOfType<GameMode>();
+			mode.enabled = false;
+			mode.enabled = true;
+		}), Ad + "screen; click hide_main; click mode_fire; wait 1; click range; wait 3; screen");
+		var s = Screens(o);
+		Assert.Single(From(o, "click ads_game").Split("> click BtnOk")[0].Split("sound: click").Skip(1));
+		Assert.Contains("text coin: 50", s[1]);
+		Assert.Contains("button TouchPadWeapon", s[2]);
+	}
+
 	[Fact]
 	public void NewGameLocksFollowThePrices()
 	{
@@ -255,6 +271,10 @@ public class ShopTests
 			Assert.False(VSound.IsPlaying("wp_01_shot"));
 			Engine.RunFrame(1);
 			Assert.False(VSound.IsPlaying("choose"));
+			VSound.Play("choose", true);
+			Engine.RunFrame(1);
+			Assert.True(VSound.IsPlaying("choose"));
+			VSound.Stop("choose");
 			Assert.True(VSound.IsPlaying("fon"));
 			VSound.Pause("fon");
 			Assert.False(VSound.IsPlaying("fon"));

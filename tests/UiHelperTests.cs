@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using DG.Tweening;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -92,6 +93,11 @@ public class UiHelperTests : IDisposable
 		Assert.Equal(("two", 1f), (text.text, group.alpha));
 		Wait(0.5f);
 		Assert.Equal(0f, group.alpha);
+		Time.timeScale = 0;
+		VToast.Show("paused");
+		Wait(1.5f);
+		Time.timeScale = 1;
+		Assert.Equal(0f, group.alpha);
 	}
 
 	[Fact]
@@ -162,6 +168,10 @@ public class UiHelperTests : IDisposable
 		Wait(0.1f);
 		Assert.False(b.gameObject);
 		Assert.Equal(1, parent.childCount);
+		var loose = Ui("loose", null).AddComponent<VItem>();
+		loose.DestroyItem();
+		Wait(0.1f);
+		Assert.False(loose.gameObject);
 		a.gameObject.SetActive(false);
 		Wait(9);
 		Assert.True(a.gameObject);
@@ -256,7 +266,7 @@ public class UiHelperTests : IDisposable
 		Assert.Equal(12, system.pixelDragThreshold);
 		Screen.SetDpi(0);
 		Load(1, () => system = new GameObject("EventSystem").AddComponent<DragCorrector>().GetComponent<EventSystem>());
-		Assert.Equal(0, system.pixelDragThreshold);
+		Assert.Equal(6, system.pixelDragThreshold);
 	}
 
 	[Fact]
@@ -276,6 +286,8 @@ public class UiHelperTests : IDisposable
 		Load(0, build);
 		Assert.True(made[0]);
 		Assert.Equal("DontDestroyOnLoad", made[0].scene.name);
+		GameObjectExtensions.DontDestroyOnLoad(made[0], true);
+		Assert.True(made[0]);
 		Assert.DoesNotContain(made.Skip(1), g => g);
 	}
 
@@ -303,7 +315,7 @@ public class UiHelperTests : IDisposable
 		Assert.True(a.transform.localPosition == Vector3.up * 2.5f);
 		VStateAnimator.SetStateValue("lid", 2);
 		VStateAnimator.SetStateValue("lid", -1);
-		Assert.True(a.transform.localPosition == Vector3.up * 2.5f);
+		Assert.True(a.transform.localPosition == Vector3.up * 4);
 		VStateAnimator.SetStateValue("lid", 1);
 		VStateAnimator.PlayAnima("lid", 0.5f, 0, 0);
 		Wait(0.25f);
@@ -311,6 +323,45 @@ public class UiHelperTests : IDisposable
 		Wait(0.3f);
 		Assert.True(a.transform.localPosition == Vector3.zero);
 		Assert.Same(a, VStateAnimator.FindAnimator("lid"));
+	}
+
+	// State 0 keeps the position, scale and colour it marks as skipped; a state past the list only shows the panel.
+	[Fact]
+	public void UiAnimatorKeepsSkippedPartsAndStatesPastItsList()
+	{
+		VUIAnimator a = null;
+		var skipped = new VUIAnimator.State(0.1f, Vector2.one * -1f, Vector3.one * -1f, default(Color), Ease.Linear, true, Vector3.zero);
+		Load(0, () =>
+		{
+			foreach (var name in new[] { "never_enabled", "panel" })
+			{
+				a = Ui(name, null).AddComponent<Image>().gameObject.AddComponent<VUIAnimator>();
+				a.nameAnimator = "panel";
+				a.stateList = new List<VUIAnimator.State> { name == "panel" ? skipped : new VUIAnimator.State(0.1f, Vector2.zero, Vector3.one, Color.white, Ease.Linear, true, Vector3.zero),
+					new VUIAnimator.State(0.1f, new Vector2(0, 100), Vector3.one, Color.white, Ease.Linear, false, Vector3.zero) };
+				a.gameObject.SetActive(name == "panel");
+			}
+		});
+		VUIAnimator.SetDefault("panel");
+		Assert.True(a.rectTrans.anchoredPosition == Vector2.zero && a.rectTrans.localScale == Vector3.one && a.image.color == Color.white);
+		VUIAnimator.SetState("panel", 1);
+		Wait(0.2f);
+		Assert.True(a.rectTrans.anchoredPosition == new Vector2(0, 100) && !a.gameObject.activeSelf);
+		VUIAnimator.SetState("panel", 5);
+		Assert.True(a.gameObject.activeSelf);
+		Assert.DoesNotContain("Exception", log.ToString());
+	}
+
+	[Fact]
+	public void SceneActivatorShowsItsObjectsWhenItsSceneIsAlreadyActive()
+	{
+		GameObject shown = null;
+		Load(0, () =>
+		{
+			shown = new GameObject("shown");
+			new GameObject("activator").AddComponent<SceneActivator>().sceneObjects = new[] { shown };
+		});
+		Assert.True(shown.activeSelf);
 	}
 
 	[Fact]

@@ -226,7 +226,7 @@ public class UtilityTests
 	}
 
 	[Fact]
-	public void PlayerPrefsSerializerRoundTripsDataSave()
+	public void PlayerPrefsSerializerRoundTripsDataSaveAndRefusesOtherTypes()
 	{
 		PlayerPrefs.DeleteAll();
 		var d = new DataSave
@@ -244,6 +244,8 @@ public class UtilityTests
 			Assert.Equal((42, 3, "gun1", false, 4), (l.coin, l.version, l.itemLockList[0].nameObjId, l.itemLockList[0].isLock, l.camoEquipList[0]));
 			Assert.Equal(new[] { 1, 2 }, l.partEquipLis[0].numEquipPart);
 		}
+		PlayerPrefsSerializer.Save("data", new Dictionary<string, int> { { "coin", 1 } });
+		Assert.Throws<System.Runtime.Serialization.SerializationException>(() => PlayerPrefsSerializer.Load("data"));
 	}
 
 	[Fact]

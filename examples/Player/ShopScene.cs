@@ -280,9 +280,8 @@ namespace Player
 			var body = B.Go("body", w.transform);
 			body.Add<MeshRenderer>();
 			body.Add<CamoItem>().materials = CamoCost.Select((c, i) => new Material { name = "camo_" + i }).ToList();
-			// VStateAnimator shows state value 1 only when a state follows it: the last pose is given twice.
-			B.Poses(B.Go("hammer", w.transform), "hammer", new Vector3(0, 0.1f, -0.1f), Vector3.zero, new Vector3(0, 0.1f, -0.1f), new Vector3(-40, 0, 0), new Vector3(0, 0.1f, -0.1f), new Vector3(-40, 0, 0));
-			B.Poses(B.Go("trigger", w.transform), "trigger", new Vector3(0, -0.05f, 0), Vector3.zero, new Vector3(0, -0.05f, -0.02f), new Vector3(-20, 0, 0), new Vector3(0, -0.05f, -0.02f), new Vector3(-20, 0, 0));
+			B.Poses(B.Go("hammer", w.transform), "hammer", new Vector3(0, 0.1f, -0.1f), Vector3.zero, new Vector3(0, 0.1f, -0.1f), new Vector3(-40, 0, 0));
+			B.Poses(B.Go("trigger", w.transform), "trigger", new Vector3(0, -0.05f, 0), Vector3.zero, new Vector3(0, -0.05f, -0.02f), new Vector3(-20, 0, 0));
 			w.magazineObj = B.Go("magazine", w.transform, new Vector3(0, -0.1f, 0));
 			w.magazineObj.Add<MeshRenderer>();
 			w.shellPath = B.Go("shell_path", w.transform, new Vector3(0.05f, 0.1f, 0)).transform;

@@ -68,6 +68,7 @@ public class DocLoader : MonoBehaviour
         this.textUrl = textUrl;
         this.hyperlinkColor = hyperlinkColor;
         this.hrefContainer = hrefContainer;
+        m_openHrefColorTag = null;
 
         if (Result != DEFAULT || Result == null)
         {
@@ -135,13 +136,19 @@ public class DocLoader : MonoBehaviour
         res = ReplaceSpecialChars(res);
 
         int firstEnter = res.IndexOf(NEWLINE);
+        if (firstEnter < 0)
+        {
+            // A header with no text fails to load, as the view would show it.
+            Result = false;
+            return;
+        }
 
         string finalText = res.Substring(firstEnter + 1);
         FeedHyperText(finalText);
 
         this.LoadedHeader = res.Substring(0, firstEnter);
         this.LoadedText = finalText;
-        Result = true;
+        Result = Result ?? true;
     }
 
     private string ParseLevelMain(ref string content)
@@ -512,7 +519,7 @@ public class DocLoader : MonoBehaviour
             {
                 int pEq = fullStr.IndexOf(EQ);
                 int pQuoteS = fullStr.IndexOf(QUOTE, pEq + 1);
-                int pQuoteE = fullStr.IndexOf(QUOTE, pQuoteS + 1) + 1;
+                int pQuoteE = pQuoteS < 0 ? -1 : fullStr.IndexOf(QUOTE, pQuoteS + 1) + 1;
 
                 string pName = fullStr.Substring(0, pEq);
 
@@ -698,7 +705,7 @@ public class DocLoader : MonoBehaviour
                     {
                         ErrorCss(selector, subSelector);
                     }
-                    substitute = Parameter.Create(subSelector.Substring(0, subSelectorDelimeter), subSelector.Substring(subSelectorDelimeter + 1));
+                    substitute = subSelectorDelimeter < 0 ? null : Parameter.Create(subSelector.Substring(0, subSelectorDelimeter), subSelector.Substring(subSelectorDelimeter + 1));
                     selector = selector.Substring(0, subSelectorIndex);
                 }
 
@@ -709,9 +716,13 @@ public class DocLoader : MonoBehaviour
                     int delimeter = cc.IndexOf(COLON);
                     if (delimeter < 0)
                     {
-                        ErrorCss(selector, cc);
+                        if (!string.IsNullOrWhiteSpace(cc))
+                        {
+                            ErrorCss(selector, cc);
+                        }
+                        continue;
                     }
-                    Parameter param = Parameter.Create(cc.Substring(0, delimeter), cc.Substring(delimeter + 1));
+                    Parameter param = Parameter.Create(cc.Substring(0, delimeter).Trim(), cc.Substring(delimeter + 1).Trim());
                     parameters.Add(param);
                 }
 

@@ -16,8 +16,8 @@ namespace UnityEngine.UI.Extensions {
 
 		void Start () {
 			// Integer math multiplies before dividing. Example: 6 * 420 / 210 = 12. Screen.dpi is
-			// 0 when unknown, which gives a threshold of 0.
-			dragTH = baseTH * (int)Screen.dpi / basePPI;
+			// 0 when unknown, which keeps the base threshold.
+			dragTH = Screen.dpi > 0 ? baseTH * (int)Screen.dpi / basePPI : baseTH;
 			EventSystem eventSystem = GetComponent<EventSystem>();
 			if(eventSystem)
 				eventSystem.pixelDragThreshold = dragTH;
