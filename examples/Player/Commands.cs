@@ -52,14 +52,14 @@ namespace Player
 				Application.Quit();
 		}
 
-		static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+		static float ParseFloat(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
 		static void Run(string[] a)
 		{
 			switch (a[0])
 			{
 				case "wait":
-					Frames(Mathf.RoundToInt(F(a[1]) / PlayerProgram.FrameTime));
+					Frames(Mathf.RoundToInt(ParseFloat(a[1]) / PlayerProgram.FrameTime));
 					return;
 				case "screen":
 					Screen();
@@ -76,7 +76,7 @@ namespace Player
 					var go = Find(a[1], 0);
 					if (go == null)
 						return;
-					Vector2 pos = PointerInput.ScreenCenter(go), step = new Vector2(F(a[2]), F(a[3])) / 5f;
+					Vector2 pos = PointerInput.ScreenCenter(go), step = new Vector2(ParseFloat(a[2]), ParseFloat(a[3])) / 5f;
 					PointerInput.BeginDrag(go, pos);
 					for (int i = 0; i < 5; i++)
 					{
@@ -99,7 +99,7 @@ namespace Player
 						return;
 					var pos = PointerInput.ScreenCenter(go);
 					if (a.Length >= 4)
-						pos += new Vector2(F(a[a.Length - 2]), F(a[a.Length - 1])) - ((RectTransform)go.transform).rect.center;
+						pos += new Vector2(ParseFloat(a[a.Length - 2]), ParseFloat(a[a.Length - 1])) - ((RectTransform)go.transform).rect.center;
 					bool ok = a[0] == "click" ? PointerInput.Click(go, pos) : a[0] == "press" ? PointerInput.Down(go, pos) : PointerInput.Up(go, pos);
 					if (!ok)
 						Console.Out.WriteLine("not hit: " + a[1]);

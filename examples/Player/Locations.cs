@@ -20,39 +20,39 @@ namespace Player
 		public static void BuildLights()
 		{
 			var op = Root("LightsRange", TargetsAnimatorOperator.RangeType.LIGHT);
-			op.mainLight = B.Go("MainLight", op.transform, new Vector3(0, 10, 10)).Add<Light>();
+			op.mainLight = SceneBuilder.Go("MainLight", op.transform, new Vector3(0, 10, 10)).Add<Light>();
 			op.targetLights = new Light[TargetX.Length];
 			for (int i = 0; i < TargetX.Length; i++)
 			{
 				var t = Target("light_target_" + i, op.transform, TargetX[i]);
 				op.vStateAnimators.Add(t);
-				op.targetLights[i] = B.Go("spot", t.transform, new Vector3(0, 3, -2)).Add<Light>();
-				var lamp = B.Go("lamp_" + i, op.transform, new Vector3(TargetX[i], 6, 20));
+				op.targetLights[i] = SceneBuilder.Go("spot", t.transform, new Vector3(0, 3, -2)).Add<Light>();
+				var lamp = SceneBuilder.Go("lamp_" + i, op.transform, new Vector3(TargetX[i], 6, 20));
 				lamp.Add<MeshRenderer>().sharedMaterial = new Material { name = "lamp" };
 				lamp.Add<LightsMeshOperator>();
-				B.Go("halo", lamp.transform).Add<Light>();
+				SceneBuilder.Go("halo", lamp.transform).Add<Light>();
 			}
 		}
 
 		public static void BuildCans()
 		{
 			var op = Root("CansRange", TargetsAnimatorOperator.RangeType.CANS);
-			B.Box("Stand", op.transform, new Vector3(0, 0, 25), new Vector3(24, 1, 2), "Stand");
+			SceneBuilder.Box("Stand", op.transform, new Vector3(0, 0, 25), new Vector3(24, 1, 2), "Stand");
 			var cans = op.gameObject.Add<CansManager>();
-			cans.canSpawns = B.Go("Spawns", op.transform).transform;
+			cans.canSpawns = SceneBuilder.Go("Spawns", op.transform).transform;
 			for (int i = 0; i < 10; i++)
-				B.Go("spawn_" + i, cans.canSpawns, new Vector3(-10 + 2 * i, 1.5f, 25));
+				SceneBuilder.Go("spawn_" + i, cans.canSpawns, new Vector3(-10 + 2 * i, 1.5f, 25));
 			cans.canPrefabs = new List<GameObject> { Can("can_red"), Can("can_blue") };
 		}
 
 		// The range root (its operator, a backstop wall) and the SceneActivator that shows it.
 		static TargetsAnimatorOperator Root(string name, TargetsAnimatorOperator.RangeType type)
 		{
-			var root = B.Go(name);
+			var root = SceneBuilder.Go(name);
 			var op = root.Add<TargetsAnimatorOperator>();
 			op.rangeType = type;
-			B.Box("Wall", root.transform, new Vector3(0, 2, 40), new Vector3(80, 30, 1)).gameObject.Add<ImpactSoundBody>();
-			B.Go("SceneActivator").Add<SceneActivator>().sceneObjects = new[] { root };
+			SceneBuilder.Box("Wall", root.transform, new Vector3(0, 2, 40), new Vector3(80, 30, 1)).gameObject.Add<ImpactSoundBody>();
+			SceneBuilder.Go("SceneActivator").Add<SceneActivator>().sceneObjects = new[] { root };
 			return op;
 		}
 
@@ -60,12 +60,12 @@ namespace Player
 		// boxes, the inner ones nearer the camera, so a ray hits the innermost ring it passes through.
 		static VStateAnimator Target(string name, Transform parent, float x)
 		{
-			var hinge = B.Go(name, parent);
-			var anim = B.Poses(hinge, name, new Vector3(x, 1.5f, 25), Vector3.zero, new Vector3(x, -3, 25), new Vector3(90, 0, 0));
+			var hinge = SceneBuilder.Go(name, parent);
+			var anim = SceneBuilder.Poses(hinge, name, new Vector3(x, 1.5f, 25), Vector3.zero, new Vector3(x, -3, 25), new Vector3(90, 0, 0));
 			for (int ring = 10; ring >= 7; ring--)
 			{
 				float size = 2 * (11 - ring);
-				var box = B.Box(ring.ToString(), hinge.transform, new Vector3(0, 0, -0.1f * (ring - 7)), new Vector3(size, size, 0.05f), "target");
+				var box = SceneBuilder.Box(ring.ToString(), hinge.transform, new Vector3(0, 0, -0.1f * (ring - 7)), new Vector3(size, size, 0.05f), "target");
 				box.gameObject.Add<ImpactSoundBody>().bodyType = ImpactSoundBody.BodyType.Wood;
 			}
 			return anim;
@@ -73,11 +73,11 @@ namespace Player
 
 		static GameObject Can(string name)
 		{
-			return B.Prefab(() =>
+			return SceneBuilder.Prefab(() =>
 			{
-				var can = B.Go(name);
+				var can = SceneBuilder.Go(name);
 				can.Add<CanTarget>();
-				var body = B.Box("10", can.transform, new Vector3(0, 1, 0), new Vector3(1.2f, 2, 1.2f), "target");
+				var body = SceneBuilder.Box("10", can.transform, new Vector3(0, 1, 0), new Vector3(1.2f, 2, 1.2f), "target");
 				body.gameObject.Add<ImpactSoundBody>().bodyType = ImpactSoundBody.BodyType.Metal;
 				return can;
 			});

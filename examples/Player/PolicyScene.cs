@@ -11,11 +11,11 @@ namespace Player
 	{
 		public static void Build()
 		{
-			var source = B.Go("TextSource").Add<DTextSource>();
+			var source = SceneBuilder.Go("TextSource").Add<DTextSource>();
 			source.resource = "Localization";
 			source.runtimeLanguageDefinition = true;
 
-			var canvas = B.Canvas("PolicyCanvas");
+			var canvas = SceneBuilder.Canvas("PolicyCanvas");
 			var view = canvas.gameObject.Add<PolicyView>();
 			view.transitionsDuration = 0.5f;
 			view.loadingDeltaRotation = -5f;
@@ -23,8 +23,8 @@ namespace Player
 			view.errorLandscape = Window("ErrorLandscape", canvas, 700, 400, true);
 			view.windowPortrait = Window("WindowPortrait", canvas, 600, 1000, false);
 			view.errorPortrait = Window("ErrorPortrait", canvas, 500, 600, true);
-			view.loadingImage = B.Img("loading", canvas, 0, 0, 100, 100);
-			view.overlayImage = B.Img("overlay", canvas, 0, 0, 4000, 4000);
+			view.loadingImage = SceneBuilder.Img("loading", canvas, 0, 0, 100, 100);
+			view.overlayImage = SceneBuilder.Img("overlay", canvas, 0, 0, 4000, 4000);
 			view.overlayImage.color = Color.black;
 			var style = ScriptableObject.CreateInstance<PolicyViewStyle>();
 			style.headerTextColor = Color.black;
@@ -33,7 +33,7 @@ namespace Player
 			style.agreeTextColor = style.okTextColor = Color.black;
 			view.styles = new List<PolicyViewStyle> { style };
 
-			var manager = B.Go("PolicyManager").Add<PolicyManager>();
+			var manager = SceneBuilder.Go("PolicyManager").Add<PolicyManager>();
 			manager.docLoader = manager.gameObject.Add<DocLoader>();
 			manager.textSource = source;
 			manager.view = view;
@@ -53,23 +53,23 @@ namespace Player
 		// A policy window (header, linked text, scrollbar, agree toggle, OK) or an error window (text and retry).
 		static PolicyWindow Window(string name, Transform canvas, float w, float h, bool error)
 		{
-			var win = B.Img(name, canvas, 0, 0, w, h).gameObject.Add<PolicyWindow>();
+			var win = SceneBuilder.Img(name, canvas, 0, 0, w, h).gameObject.Add<PolicyWindow>();
 			win.windowImage = win.GetComponent<Image>();
 			if (error)
-				win.mainText = B.Txt("no_connection", win.transform, 0, 40, w - 100, h - 200);
+				win.mainText = SceneBuilder.Txt("no_connection", win.transform, 0, 40, w - 100, h - 200);
 			else
 			{
-				win.headerText = B.Txt("header", win.transform, 0, h / 2 - 50, w - 100, 60);
-				win.mainText = B.Txt("text", win.transform, -10, 10, w - 120, h - 220);
+				win.headerText = SceneBuilder.Txt("header", win.transform, 0, h / 2 - 50, w - 100, 60);
+				win.mainText = SceneBuilder.Txt("text", win.transform, -10, 10, w - 120, h - 220);
 				win.hrefContainer = win.mainText.gameObject.Add<HypertextContainer>();
-				win.scrollbarBackImage = B.Img("scrollbar", win.transform, w / 2 - 40, 10, 20, h - 220);
-				win.scrollbarHandleImage = B.Img("handle", win.scrollbarBackImage.transform, 0, 0, 20, 100);
-				win.agreeButton = B.Btn("agree", win.transform, -w / 4, 60 - h / 2, 360, 60);
-				win.checkmarkImage = B.Img("checkmark", win.agreeButton.transform, -150, 0, 40, 40);
-				win.agreeText = B.Txt("agree_text", win.agreeButton.transform, 30, 0, 280, 60);
+				win.scrollbarBackImage = SceneBuilder.Img("scrollbar", win.transform, w / 2 - 40, 10, 20, h - 220);
+				win.scrollbarHandleImage = SceneBuilder.Img("handle", win.scrollbarBackImage.transform, 0, 0, 20, 100);
+				win.agreeButton = SceneBuilder.Btn("agree", win.transform, -w / 4, 60 - h / 2, 360, 60);
+				win.checkmarkImage = SceneBuilder.Img("checkmark", win.agreeButton.transform, -150, 0, 40, 40);
+				win.agreeText = SceneBuilder.Txt("agree_text", win.agreeButton.transform, 30, 0, 280, 60);
 			}
-			win.okButton = B.Btn(error ? "try_again" : "button_ok", win.transform, w / 4, 60 - h / 2, 200, 60);
-			win.okText = B.Txt(error ? "try_again_text" : "button_ok_text", win.okButton.transform, 0, 0, 200, 60);
+			win.okButton = SceneBuilder.Btn(error ? "try_again" : "button_ok", win.transform, w / 4, 60 - h / 2, 200, 60);
+			win.okText = SceneBuilder.Txt(error ? "try_again_text" : "button_ok_text", win.okButton.transform, 0, 0, 200, 60);
 			return win;
 		}
 	}

@@ -17,58 +17,58 @@ namespace Player
 		// partList: index 0 clears; the laser ids 0-1 are the pistol's, 2-3 the others'; the second of each pair has a light.
 		static readonly Part[] Parts =
 		{
-			P(GroupPart.none, 0, "None", "Нет"), P(GroupPart.laser, 0, "Laser", "Лазер"), P(GroupPart.laser, 1, "Laser and light", "Лазер и фонарь"),
-			P(GroupPart.laser, 2, "Laser", "Лазер"), P(GroupPart.laser, 3, "Laser and light", "Лазер и фонарь"), P(GroupPart.magazine, 0, "Magazine", "Магазин"),
-			P(GroupPart.silencer, 0, "Silencer", "Глушитель"), P(GroupPart.scope, 0, "Red dot", "Коллиматор"), P(GroupPart.scope, 1, "Scope", "Оптика")
+			ShopPart(GroupPart.none, 0, "None", "Нет"), ShopPart(GroupPart.laser, 0, "Laser", "Лазер"), ShopPart(GroupPart.laser, 1, "Laser and light", "Лазер и фонарь"),
+			ShopPart(GroupPart.laser, 2, "Laser", "Лазер"), ShopPart(GroupPart.laser, 3, "Laser and light", "Лазер и фонарь"), ShopPart(GroupPart.magazine, 0, "Magazine", "Магазин"),
+			ShopPart(GroupPart.silencer, 0, "Silencer", "Глушитель"), ShopPart(GroupPart.scope, 0, "Red dot", "Коллиматор"), ShopPart(GroupPart.scope, 1, "Scope", "Оптика")
 		};
 		// Prices (0 open, -1 unlocked by an ad, above 0 coins) of weapons (choose), parts (by partList index), camos and ranges.
 		static readonly int[] WeaponCost = { 0, 100, -1, 300 }, PartCost = { 0, 0, 100, 0, 100, -1, 50, 0, 150 }, CamoCost = { 0, 150, -1, 300 }, RangeCost = { 0, 200, -1 };
 
-		static Part P(GroupPart g, int id, string en, string ru) => new Part { groupPart = g, id = id, enName = en, ruName = ru };
+		static Part ShopPart(GroupPart g, int id, string en, string ru) => new Part { groupPart = g, id = id, enName = en, ruName = ru };
 
 		public static void Build()
 		{
-			var setting = B.Go("Setting").Add<Setting>();
+			var setting = SceneBuilder.Go("Setting").Add<Setting>();
 			setting.ab = ScriptableObject.CreateInstance<AccountBase>();
 			setting.ab.interId = "sample-interstitial";
 			setting.ab.unityId = "sample-rewarded";
 			setting.db = ScriptableObject.CreateInstance<DataBase>();
 			setting.db.lockList = Locks("choose", WeaponCost).Concat(Locks("part", PartCost)).Concat(Locks("camo", CamoCost).Skip(1)).Concat(Locks("range", RangeCost)).ToList();
 			setting.gb = ScriptableObject.CreateInstance<GameBase>();
-			B.Go("MainLoadingUnit").Add<MainLoadingUnit>().mainSceneIndex = 1;
-			B.Go("AdmobController").Add<AdmobController>();
-			var scenes = B.Go("GameScenesController").Add<GameScenesController>();
+			SceneBuilder.Go("MainLoadingUnit").Add<MainLoadingUnit>().mainSceneIndex = 1;
+			SceneBuilder.Go("AdmobController").Add<AdmobController>();
+			var scenes = SceneBuilder.Go("GameScenesController").Add<GameScenesController>();
 			scenes.shopSceneIndex = 1;
 			scenes.locationScenesIndices = new[] { 2, 3, 4 };
-			var quests = B.Go("QuestManager").Add<QuestManager>();
+			var quests = SceneBuilder.Go("QuestManager").Add<QuestManager>();
 			quests.chain = new List<QuestManager.QuestInfo>
 			{
-				Q(QuestManager.QuestType.Shoot, 12, 0), Q(QuestManager.QuestType.Reload, 1), Q(QuestManager.QuestType.Bullseye, 3),
-				Q(QuestManager.QuestType.Money, 100), Q(QuestManager.QuestType.VideoAds, 1), Q(QuestManager.QuestType.BuySkin, 1, 1),
-				Q(QuestManager.QuestType.Shoot, 30, 1), Q(QuestManager.QuestType.Bullseye, 10)
+				Quest(QuestManager.QuestType.Shoot, 12, 0), Quest(QuestManager.QuestType.Reload, 1), Quest(QuestManager.QuestType.Bullseye, 3),
+				Quest(QuestManager.QuestType.Money, 100), Quest(QuestManager.QuestType.VideoAds, 1), Quest(QuestManager.QuestType.BuySkin, 1, 1),
+				Quest(QuestManager.QuestType.Shoot, 30, 1), Quest(QuestManager.QuestType.Bullseye, 10)
 			};
-			B.Go("EventSystem").Add<EventSystem>().gameObject.Add<DragCorrector>();
+			SceneBuilder.Go("EventSystem").Add<EventSystem>().gameObject.Add<DragCorrector>();
 
 			// Cameras: the shop camera orbits the weapon; the weapon camera (on the look rig) shoots in the ranges;
 			// the orthographic UI camera turns drag positions into world distances for the touch pads.
-			var mainCam = B.Go("Main Camera", null, new Vector3(0, 0, -18), "MainCamera").Add<Camera>();
+			var mainCam = SceneBuilder.Go("Main Camera", null, new Vector3(0, 0, -18), "MainCamera").Add<Camera>();
 			mainCam.fieldOfView = 25;
 			var twirl = mainCam.gameObject.Add<Twirl>();
-			var uiCam = B.Go("UICamera", null, new Vector3(0, 0, -100)).Add<Camera>();
+			var uiCam = SceneBuilder.Go("UICamera", null, new Vector3(0, 0, -100)).Add<Camera>();
 			uiCam.orthographic = true;
-			var rig = B.Go("LookRig", null, new Vector3(0, 1.5f, 0)).Add<LookScript>();
-			var camWeapon = B.Go("WeaponCamera", rig.transform).Add<Camera>();
+			var rig = SceneBuilder.Go("LookRig", null, new Vector3(0, 1.5f, 0)).Add<LookScript>();
+			var camWeapon = SceneBuilder.Go("WeaponCamera", rig.transform).Add<Camera>();
 			camWeapon.fieldOfView = 35;
-			var crosshair = B.Go("Crosshair", B.Go("CrosshairRoot", camWeapon.transform, new Vector3(0, 0, 10)).transform);
+			var crosshair = SceneBuilder.Go("Crosshair", SceneBuilder.Go("CrosshairRoot", camWeapon.transform, new Vector3(0, 0, 10)).transform);
 			crosshair.Add<SpriteRenderer>();
-			var laserPoint = B.Go("LaserPoint", crosshair.transform).Inactive();
+			var laserPoint = SceneBuilder.Go("LaserPoint", crosshair.transform).Inactive();
 
-			var weaponRoot = B.Go("WeaponRoot").transform;
-			var hands = B.Go("Hands", weaponRoot).Inactive();
+			var weaponRoot = SceneBuilder.Go("WeaponRoot").transform;
+			var hands = SceneBuilder.Go("Hands", weaponRoot).Inactive();
 			hands.Add<Animator>().runtimeAnimatorController = new RuntimeAnimatorController();
-			var handsManager = B.Go("HandsManager").Add<HandsManager>();
+			var handsManager = SceneBuilder.Go("HandsManager").Add<HandsManager>();
 			handsManager.hands = hands;
-			handsManager.weaponPositions = Enumerable.Range(0, 4).Select(i => B.Go("mount_" + i, hands.transform, new Vector3(0.2f, -0.2f, 0.5f)).transform).ToList();
+			handsManager.weaponPositions = Enumerable.Range(0, 4).Select(i => SceneBuilder.Go("mount_" + i, hands.transform, new Vector3(0.2f, -0.2f, 0.5f)).transform).ToList();
 			var weapons = new List<Weapon>
 			{
 				MakeWeapon(0, Weapon.TypeWeapon.pistol, 7, 12, 0.2f, weaponRoot), MakeWeapon(1, Weapon.TypeWeapon.smg, 20, 30, 0.08f, weaponRoot),
@@ -76,15 +76,15 @@ namespace Player
 			};
 
 			// UI
-			var canvas = B.Canvas("ShopCanvas");
-			var touchPad = B.Img("TouchPad", canvas, 0, 0, 1280, 720).gameObject.Add<TouchPad>();
+			var canvas = SceneBuilder.Canvas("ShopCanvas");
+			var touchPad = SceneBuilder.Img("TouchPad", canvas, 0, 0, 1280, 720).gameObject.Add<TouchPad>();
 			touchPad.cam = uiCam;
 			touchPad.trans = mainCam.transform;
 			touchPad.pointViewTrans = weaponRoot;
 			touchPad.constraints = new Vector2(180, 60);
 			touchPad.startPos = new Vector3(0, 0, -18);
 			touchPad.offset = new Vector3(0, 2, 0);
-			var padWeapon = B.Img("TouchPadWeapon", canvas, 0, 0, 1280, 720).gameObject.Inactive().Add<TouchPadWeapon>();
+			var padWeapon = SceneBuilder.Img("TouchPadWeapon", canvas, 0, 0, 1280, 720).gameObject.Inactive().Add<TouchPadWeapon>();
 			padWeapon.cam = uiCam;
 			padWeapon.camWeapon = camWeapon;
 			padWeapon.laserPointTrans = laserPoint.transform;
@@ -95,70 +95,70 @@ namespace Player
 			padWeapon.haloLightColor = new[] { Color.red, Color.white };
 			padWeapon.decalShotPrefabM = new[] { Decal("decal_target"), Decal("decal_hole") };
 
-			var shopUi = B.Rect("ShopUI", canvas, 0, 0, 1280, 720);
+			var shopUi = SceneBuilder.Rect("ShopUI", canvas, 0, 0, 1280, 720);
 			shopUi.gameObject.Add<CanvasGroup>();
-			B.VBtn("reload_edit", shopUi, 560, -200);
-			B.Value("ammo_edit", shopUi, 560, -140, true);
-			B.VBtn("laser_edit", shopUi, 440, -200);
-			B.VBtn("light_edit", shopUi, 440, -260);
-			var modeFire = B.VBtn("mode_fire", shopUi, 560, 300);
-			touchPad.zoomUpBtn = B.Btn("zoom_in", shopUi, -560, 0);
-			touchPad.zoomDownBtn = B.Btn("zoom_out", shopUi, -560, -60);
+			SceneBuilder.VBtn("reload_edit", shopUi, 560, -200);
+			SceneBuilder.Value("ammo_edit", shopUi, 560, -140, true);
+			SceneBuilder.VBtn("laser_edit", shopUi, 440, -200);
+			SceneBuilder.VBtn("light_edit", shopUi, 440, -260);
+			var modeFire = SceneBuilder.VBtn("mode_fire", shopUi, 560, 300);
+			touchPad.zoomUpBtn = SceneBuilder.Btn("zoom_in", shopUi, -560, 0);
+			touchPad.zoomDownBtn = SceneBuilder.Btn("zoom_out", shopUi, -560, -60);
 
-			var fireUi = B.Rect("FireUI", canvas, 0, 0, 1280, 720);
+			var fireUi = SceneBuilder.Rect("FireUI", canvas, 0, 0, 1280, 720);
 			fireUi.gameObject.Add<CanvasGroup>();
-			B.VBtn("reload_fire", fireUi, 560, -200);
-			B.Value("ammo_fire", fireUi, 560, -140, true);
-			B.VBtn("laser_fire", fireUi, 440, -200);
-			B.VBtn("light_fire", fireUi, 440, -260);
-			B.VBtn("aim", fireUi, 560, -40).sprites.AddRange(new[] { Sprite("aim_off"), Sprite("aim_on") });
-			B.VBtn("mode_edit", fireUi, 560, 300);
-			B.VBtn("target_setting", fireUi, 440, 300);
-			var targetPanel = B.Panel("target_setting", fireUi, 0, 0, 400, 300).transform;
+			SceneBuilder.VBtn("reload_fire", fireUi, 560, -200);
+			SceneBuilder.Value("ammo_fire", fireUi, 560, -140, true);
+			SceneBuilder.VBtn("laser_fire", fireUi, 440, -200);
+			SceneBuilder.VBtn("light_fire", fireUi, 440, -260);
+			SceneBuilder.VBtn("aim", fireUi, 560, -40).sprites.AddRange(new[] { Sprite("aim_off"), Sprite("aim_on") });
+			SceneBuilder.VBtn("mode_edit", fireUi, 560, 300);
+			SceneBuilder.VBtn("target_setting", fireUi, 440, 300);
+			var targetPanel = SceneBuilder.Panel("target_setting", fireUi, 0, 0, 400, 300).transform;
 			for (int i = 0; i < 3; i++)
-				B.VBtn("target_mode", targetPanel, -120 + 120 * i, 0, i);
-			B.VBtn("back_target_setting", targetPanel, 0, -100);
+				SceneBuilder.VBtn("target_mode", targetPanel, -120 + 120 * i, 0, i);
+			SceneBuilder.VBtn("back_target_setting", targetPanel, 0, -100);
 
-			B.VBtn("shot", canvas, 560, -300);
-			B.VBtn("show_main", canvas, -560, 300);
-			B.VBtn("back_gamemode", canvas, -560, 240);
-			B.VBtn("ads_game", canvas, -440, 300);
-			B.Value("coin", canvas, 0, 330, false);
+			SceneBuilder.VBtn("shot", canvas, 560, -300);
+			SceneBuilder.VBtn("show_main", canvas, -560, 300);
+			SceneBuilder.VBtn("back_gamemode", canvas, -560, 240);
+			SceneBuilder.VBtn("ads_game", canvas, -440, 300);
+			SceneBuilder.Value("coin", canvas, 0, 330, false);
 			foreach (VButtonSwitch.ButtonType t in System.Enum.GetValues(typeof(VButtonSwitch.ButtonType)))
-				B.Btn("switch_" + t, canvas, -560 + 120 * (int)t, -300).gameObject.Add<VButtonSwitch>().type = t;
+				SceneBuilder.Btn("switch_" + t, canvas, -560 + 120 * (int)t, -300).gameObject.Add<VButtonSwitch>().type = t;
 
-			var main = B.Panel("main_shop", canvas, 0, 0, 600, 400).transform;
-			B.VBtn("hide_main", main, 250, 170);
-			B.VBtn("show_weapons", main, -150, 0);
-			B.VBtn("show_edit", main, 0, 0);
-			B.VBtn("show_camo", main, 150, 0);
-			var weaponPanel = B.Panel("weapons", canvas, 0, 0, 900, 400).transform;
-			B.VBtn("hide_weapons", weaponPanel, 400, 170);
+			var main = SceneBuilder.Panel("main_shop", canvas, 0, 0, 600, 400).transform;
+			SceneBuilder.VBtn("hide_main", main, 250, 170);
+			SceneBuilder.VBtn("show_weapons", main, -150, 0);
+			SceneBuilder.VBtn("show_edit", main, 0, 0);
+			SceneBuilder.VBtn("show_camo", main, 150, 0);
+			var weaponPanel = SceneBuilder.Panel("weapons", canvas, 0, 0, 900, 400).transform;
+			SceneBuilder.VBtn("hide_weapons", weaponPanel, 400, 170);
 			var selected = new List<GameObject>();
 			for (int i = 0; i < weapons.Count; i++)
-				selected.Add(B.Img("selected", B.Lock("choose", i, weaponPanel, -300 + 200 * i, 0).transform, 0, 40, 20, 20).gameObject);
-			var partPanel = B.Panel("parts", canvas, 0, 0, 1100, 400).transform;
-			B.VBtn("hide_edit", partPanel, 500, 170);
+				selected.Add(SceneBuilder.Img("selected", SceneBuilder.Lock("choose", i, weaponPanel, -300 + 200 * i, 0).transform, 0, 40, 20, 20).gameObject);
+			var partPanel = SceneBuilder.Panel("parts", canvas, 0, 0, 1100, 400).transform;
+			SceneBuilder.VBtn("hide_edit", partPanel, 500, 170);
 			var partItems = Parts.Select((p, i) => Item("part", i, partPanel, -400 + 100 * i, p.groupPart, p.id, PartCost[i])).ToList();
-			var camoPanel = B.Panel("camo", canvas, 0, 0, 900, 400).transform;
-			B.VBtn("hide_camo", camoPanel, 400, 170);
+			var camoPanel = SceneBuilder.Panel("camo", canvas, 0, 0, 900, 400).transform;
+			SceneBuilder.VBtn("hide_camo", camoPanel, 400, 170);
 			var camoItems = CamoCost.Select((c, i) => Item("camo", i, camoPanel, -300 + 200 * i, GroupPart.camo, i, c)).ToList();
-			var rangePanel = B.Panel("range_select", canvas, 0, 0, 800, 400).transform;
+			var rangePanel = SceneBuilder.Panel("range_select", canvas, 0, 0, 800, 400).transform;
 			for (int i = 0; i < RangeCost.Length; i++)
-				B.Lock("range", i, rangePanel, -200 + 200 * i, 0);
+				SceneBuilder.Lock("range", i, rangePanel, -200 + 200 * i, 0);
 
 			QuestPanel(canvas);
-			var popup = B.Img("AdsPopup", canvas, 0, 0, 1280, 720).gameObject.Add<VAdsPopup>();
+			var popup = SceneBuilder.Img("AdsPopup", canvas, 0, 0, 1280, 720).gameObject.Add<VAdsPopup>();
 			popup.isScene = true;
-			popup.messageText = B.Txt("message", popup.transform, 0, 50, 560, 150);
-			B.Btn("BtnOk", popup.transform, -100, -100).onClick.AddListener(popup.BtnOk);
-			B.Btn("BtnNo", popup.transform, 100, -100).onClick.AddListener(popup.BtnNo);
+			popup.messageText = SceneBuilder.Txt("message", popup.transform, 0, 50, 560, 150);
+			SceneBuilder.Btn("BtnOk", popup.transform, -100, -100).onClick.AddListener(popup.BtnOk);
+			SceneBuilder.Btn("BtnNo", popup.transform, 100, -100).onClick.AddListener(popup.BtnNo);
 			popup.gameObject.SetActive(false);
-			var blinker = B.Img("Blinker", canvas, 0, 0, 1280, 720);
+			var blinker = SceneBuilder.Img("Blinker", canvas, 0, 0, 1280, 720);
 			blinker.color = Color.black;
 			blinker.gameObject.SetActive(false);
 
-			var modes = B.Go("GameMode").Add<GameMode>();
+			var modes = SceneBuilder.Go("GameMode").Add<GameMode>();
 			modes.touchPad = touchPad;
 			modes.touchPadWeapon = padWeapon;
 			padWeapon.gameMode = modes;
@@ -167,18 +167,18 @@ namespace Player
 			modes.weaponSelectedList = selected;
 			modes.partItemList = partItems;
 			modes.camoItemList = camoItems;
-			modes.shellObj = B.Prefab(() =>
+			modes.shellObj = SceneBuilder.Prefab(() =>
 			{
-				var shell = B.Go("shell");
+				var shell = SceneBuilder.Go("shell");
 				shell.Add<Rigidbody>();
-				B.Go("shell_handgun_2", shell.transform).Inactive();
-				B.Go("shell_rifle_2", shell.transform).Inactive();
+				SceneBuilder.Go("shell_handgun_2", shell.transform).Inactive();
+				SceneBuilder.Go("shell_rifle_2", shell.transform).Inactive();
 				return shell;
 			});
 			modes.mainWeaponTrans = weaponRoot;
 			modes.modeCanvasGroup = new[] { shopUi.GetComponent<CanvasGroup>(), fireUi.GetComponent<CanvasGroup>() };
 			modes.btnToRangeSelect = modeFire.gameObject;
-			modes.startPositionTransList = new List<Transform> { B.Go("EditPosition").transform, B.Go("FirePosition", null, new Vector3(0, 1.2f, 0.8f)).transform };
+			modes.startPositionTransList = new List<Transform> { SceneBuilder.Go("EditPosition").transform, SceneBuilder.Go("FirePosition", null, new Vector3(0, 1.2f, 0.8f)).transform };
 			modes.twirl = twirl;
 			modes.bulletCostList = weapons.Select(_ => new BulletCost { m10 = 10, m9 = 5, m8 = 3, m7 = 1, reload = 5 }).ToList();
 			modes.bulletCost2List = weapons.Select(_ => new BulletCost { m10 = 20, m9 = 10, m8 = 6, m7 = 2, reload = 8 }).ToList();
@@ -194,7 +194,7 @@ namespace Player
 			return costs.Select((c, i) => new DataBase.ItemLock(nameObj, i, c));
 		}
 
-		static QuestManager.QuestInfo Q(QuestManager.QuestType type, int requirement, int param = 0)
+		static QuestManager.QuestInfo Quest(QuestManager.QuestType type, int requirement, int param = 0)
 		{
 			return new QuestManager.QuestInfo { type = type, requirement = requirement, typeParam = param };
 		}
@@ -208,16 +208,16 @@ namespace Player
 
 		static GameObject Decal(string name)
 		{
-			return B.Prefab(() => B.Go(name, null, Vector3.zero, "decal"));
+			return SceneBuilder.Prefab(() => SceneBuilder.Go(name, null, Vector3.zero, "decal"));
 		}
 
 		// A part or camo button: locked per weapon (chooseID) with its cost for each of the four weapons.
 		static PartItem Item(string nameObj, int index, Transform panel, float x, GroupPart group, int id, int cost)
 		{
-			var b = B.Lock(nameObj, index, panel, x, 0);
+			var b = SceneBuilder.Lock(nameObj, index, panel, x, 0);
 			b.chooseID = 0;
 			var item = b.gameObject.Add<PartItem>();
-			item.selectImage = B.Img("select", b.transform, 0, 40, 20, 20);
+			item.selectImage = SceneBuilder.Img("select", b.transform, 0, 40, 20, 20);
 			item.groupPart = group;
 			item.id = id;
 			item.costList = Enumerable.Repeat(cost, 4).ToList();
@@ -227,34 +227,34 @@ namespace Player
 		// The quest panel (three slots and the "no more quests" note), closed at start, and its open/close button.
 		static void QuestPanel(Transform canvas)
 		{
-			var view = B.Go("QuestView").Add<QuestView>();
-			view.openCloseQuestPanel = B.Btn("quests", canvas, -440, 240);
+			var view = SceneBuilder.Go("QuestView").Add<QuestView>();
+			view.openCloseQuestPanel = SceneBuilder.Btn("quests", canvas, -440, 240);
 			view.notificationOff = Sprite("quests_off");
 			view.notificationOn = Sprite("quests_on");
 			view.blinkTotal = 0.5f;
 			view.openCloseQuestPanel.image.sprite = view.notificationOff;
-			var panel = B.Img("QuestPanel", canvas, -445, -20, 370, 440);
+			var panel = SceneBuilder.Img("QuestPanel", canvas, -445, -20, 370, 440);
 			view.questPanel = panel.gameObject;
 			view.singleViews = new QuestView.SingleQuestView[3];
 			for (int i = 0; i < 3; i++)
 			{
-				var row = B.Rect("quest_" + i, panel.transform, 0, 150 - 150 * i, 350, 130);
-				var description = B.Txt("description", row, -20, 20, 300, 60);
-				var bottom = B.Rect("bottom", row, 0, -40, 350, 40);
+				var row = SceneBuilder.Rect("quest_" + i, panel.transform, 0, 150 - 150 * i, 350, 130);
+				var description = SceneBuilder.Txt("description", row, -20, 20, 300, 60);
+				var bottom = SceneBuilder.Rect("bottom", row, 0, -40, 350, 40);
 				bottom.gameObject.Add<VerticalLayoutGroup>();
-				var done = B.Img("done", row, 150, 20, 40, 40);
+				var done = SceneBuilder.Img("done", row, 150, 20, 40, 40);
 				done.sprite = Sprite("done");
 				view.singleViews[i] = new QuestView.SingleQuestView
 				{
 					parent = row.gameObject,
 					descriptionText = description,
 					bottomLayout = bottom,
-					progressText = B.Txt("progress", bottom, -90, 0, 160, 40),
-					rewardText = B.Txt("reward", bottom, 90, 0, 160, 40),
+					progressText = SceneBuilder.Txt("progress", bottom, -90, 0, 160, 40),
+					rewardText = SceneBuilder.Txt("reward", bottom, 90, 0, 160, 40),
 					isDoneCheckmark = done.gameObject
 				};
 			}
-			view.noMoreQuests = B.Txt("no_more_quests", panel.transform, 0, 0, 340, 60).gameObject;
+			view.noMoreQuests = SceneBuilder.Txt("no_more_quests", panel.transform, 0, 0, 340, 60).gameObject;
 			view.noMoreQuests.Add<CymeFen.DLocalizeMe>().code = "no_more_quests";
 			panel.gameObject.SetActive(false);
 		}
@@ -262,7 +262,7 @@ namespace Player
 		static Weapon MakeWeapon(int index, Weapon.TypeWeapon type, int ammo, int ammoPlus, float timeShot, Transform root)
 		{
 			bool pistol = type == Weapon.TypeWeapon.pistol;
-			var w = B.Go("weapon_" + index, root).Add<Weapon>();
+			var w = SceneBuilder.Go("weapon_" + index, root).Add<Weapon>();
 			w.typeWeapon = type;
 			w.ammo = ammo;
 			w.ammoPlus = ammoPlus;
@@ -277,20 +277,20 @@ namespace Player
 			w.animCtrlOne = Controller();
 			w.animCtrlHand = Controller();
 			w.animator.runtimeAnimatorController = w.animCtrlOne;
-			var body = B.Go("body", w.transform);
+			var body = SceneBuilder.Go("body", w.transform);
 			body.Add<MeshRenderer>();
 			body.Add<CamoItem>().materials = CamoCost.Select((c, i) => new Material { name = "camo_" + i }).ToList();
-			B.Poses(B.Go("hammer", w.transform), "hammer", new Vector3(0, 0.1f, -0.1f), Vector3.zero, new Vector3(0, 0.1f, -0.1f), new Vector3(-40, 0, 0));
-			B.Poses(B.Go("trigger", w.transform), "trigger", new Vector3(0, -0.05f, 0), Vector3.zero, new Vector3(0, -0.05f, -0.02f), new Vector3(-20, 0, 0));
-			w.magazineObj = B.Go("magazine", w.transform, new Vector3(0, -0.1f, 0));
+			SceneBuilder.Poses(SceneBuilder.Go("hammer", w.transform), "hammer", new Vector3(0, 0.1f, -0.1f), Vector3.zero, new Vector3(0, 0.1f, -0.1f), new Vector3(-40, 0, 0));
+			SceneBuilder.Poses(SceneBuilder.Go("trigger", w.transform), "trigger", new Vector3(0, -0.05f, 0), Vector3.zero, new Vector3(0, -0.05f, -0.02f), new Vector3(-20, 0, 0));
+			w.magazineObj = SceneBuilder.Go("magazine", w.transform, new Vector3(0, -0.1f, 0));
 			w.magazineObj.Add<MeshRenderer>();
-			w.shellPath = B.Go("shell_path", w.transform, new Vector3(0.05f, 0.1f, 0)).transform;
-			w.fieryShotEffect = B.Go("fire", w.transform, new Vector3(0, 0.05f, 0.4f)).Inactive();
-			w.particleSmokePreset = B.Go("smoke", w.transform, new Vector3(0, 0.05f, 0.4f));
+			w.shellPath = SceneBuilder.Go("shell_path", w.transform, new Vector3(0.05f, 0.1f, 0)).transform;
+			w.fieryShotEffect = SceneBuilder.Go("fire", w.transform, new Vector3(0, 0.05f, 0.4f)).Inactive();
+			w.particleSmokePreset = SceneBuilder.Go("smoke", w.transform, new Vector3(0, 0.05f, 0.4f));
 			w.particleSmokePreset.Add<ParticleSystem>();
 			w.particleSmokePreset.SetActive(false);
-			w.independentTransformRef = B.Go("free_pose", root).transform;
-			var sights = B.Go("iron_sights", w.transform);
+			w.independentTransformRef = SceneBuilder.Go("free_pose", root).transform;
+			var sights = SceneBuilder.Go("iron_sights", w.transform);
 			int laser = pistol ? 0 : 2;
 			w.partsList = new List<Weapon.Parts>
 			{
@@ -302,7 +302,7 @@ namespace Player
 			{
 				w.partsList.Add(Part(w, GroupPart.scope, 1, "scope"));
 				w.partsList[5].dopObjList.Add(sights);
-				B.Go("scope_camera", w.partsList[5].mainObj.transform).Add<Camera>();
+				SceneBuilder.Go("scope_camera", w.partsList[5].mainObj.transform).Add<Camera>();
 			}
 			return w;
 		}
@@ -310,8 +310,8 @@ namespace Player
 		// A part's model, hidden until equipped, with its extra objects (laser beam, flashlight), hidden too.
 		static Weapon.Parts Part(Weapon w, GroupPart group, int id, string name, params string[] extras)
 		{
-			var main = B.Go(name, w.transform).Inactive();
-			var p = new Weapon.Parts { groupPart = group, id = id, mainObj = main, dopObjList = extras.Select(e => B.Go(e, main.transform).Inactive()).ToList() };
+			var main = SceneBuilder.Go(name, w.transform).Inactive();
+			var p = new Weapon.Parts { groupPart = group, id = id, mainObj = main, dopObjList = extras.Select(e => SceneBuilder.Go(e, main.transform).Inactive()).ToList() };
 			if (extras.Contains("flashlight"))
 				p.dopObjList[1].Add<Light>();
 			return p;

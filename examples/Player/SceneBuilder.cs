@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 namespace Player
 {
-	static class B
+	static class SceneBuilder
 	{
 		public static GameObject Go(string name, Transform parent = null, Vector3 pos = default(Vector3), string tag = null)
 		{
