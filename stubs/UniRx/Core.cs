@@ -220,13 +220,13 @@ namespace UniRx
 		}
 	}
 
-	internal sealed class Obs<T> : IObserver<T>
+	internal sealed class AnonObserver<T> : IObserver<T>
 	{
 		readonly Action<T> next;
 		readonly Action<Exception> error;
 		readonly Action completed;
 
-		public Obs(Action<T> next, Action<Exception> error, Action completed)
+		public AnonObserver(Action<T> next, Action<Exception> error, Action completed)
 		{
 			this.next = next;
 			this.error = error;

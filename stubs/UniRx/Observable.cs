@@ -77,7 +77,7 @@ namespace UniRx
 
 		public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext)
 		{
-			return source.Subscribe(new Obs<T>(onNext, e => throw e, null));
+			return source.Subscribe(new AnonObserver<T>(onNext, e => throw e, null));
 		}
 
 		// An operator: make(downstream, subscription) gives the handler of upstream values; completion ends the subscription.
@@ -87,7 +87,7 @@ namespace UniRx
 			{
 				var slot = new Slot();
 				var next = make(o, slot);
-				slot.Set(source.Subscribe(new Obs<T>(
+				slot.Set(source.Subscribe(new AnonObserver<T>(
 					x => { if (!slot.IsDisposed) next(x); },
 					e => { if (!slot.IsDisposed) { slot.Dispose(); o.OnError(e); } },
 					() => End(slot, o))));
@@ -191,7 +191,7 @@ namespace UniRx
 			return new AnonObservable<T>(o =>
 			{
 				var all = new CompositeDisposable();
-				all.Add(source.Subscribe(new Obs<T>(
+				all.Add(source.Subscribe(new AnonObserver<T>(
 					x => all.Add(Timer(dueTime).Subscribe(_ => o.OnNext(x))),
 					o.OnError,
 					() => all.Add(Timer(dueTime).Subscribe(_ => o.OnCompleted())))));
@@ -205,7 +205,7 @@ namespace UniRx
 			return new AnonObservable<T>(o =>
 			{
 				var all = new CompositeDisposable();
-				all.Add(source.Subscribe(new Obs<T>(x =>
+				all.Add(source.Subscribe(new AnonObserver<T>(x =>
 				{
 					int due = Time.frameCount + frameCount;
 					IDisposable tick = null;

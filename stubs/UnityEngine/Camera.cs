@@ -23,7 +23,7 @@ namespace UnityEngine
 		// Half the view's height at the given distance in front of the camera.
 		float HalfHeight(float distance)
 		{
-			return orthographic ? orthographicSize : distance * (float)System.Math.Tan(fieldOfView * 0.5f * System.Math.PI / 180.0);
+			return orthographic ? orthographicSize : distance * (float)System.Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 		}
 
 		public Vector3 ScreenToWorldPoint(Vector3 position)

@@ -3,8 +3,8 @@ namespace UnityEngine
 {
 	public static class Screen
 	{
-		public static int width { get; private set; } = 1280;
-		public static int height { get; private set; } = 720;
+		public static int width { get; } = 1280;
+		public static int height { get; } = 720;
 		public static float dpi { get; private set; } = 160f;
 
 		// Stub-only.
@@ -15,8 +15,6 @@ namespace UnityEngine
 
 		internal static void ResetState()
 		{
-			width = 1280;
-			height = 720;
 			dpi = 160f;
 		}
 	}
