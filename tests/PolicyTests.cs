@@ -170,8 +170,8 @@ public class PolicyTests
 			shared.gameObject.AddComponent<DLocalizeMe>().code = "try_again";
 		});
 		SceneManager.LoadScene(90);
-		Engine.RunFrame(1f / 60);
-		Engine.RunFrame(1f / 60);
+		Engine.RunFrame(Player.PlayerProgram.FrameTime);
+		Engine.RunFrame(Player.PlayerProgram.FrameTime);
 		Assert.Equal("Повторить", own.text);
 		Assert.Equal("Try again", shared.text);
 	}

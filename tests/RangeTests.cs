@@ -160,7 +160,7 @@ public class RangeTests
 			scenes.OnActivateLocation += i => (at, id) = (Time.frameCount, i);
 			scenes.ActivateLocation(1);
 			for (int f = 0; f < 3; f++)
-				Engine.RunFrame(1f / 60);
+				Engine.RunFrame(Player.PlayerProgram.FrameTime);
 			Assert.Equal((start + 2, 1, "RangeLights"), (at, id, SceneManager.GetActiveScene().name));
 			Assert.Equal(new[] { false, true, false }, new[] { "TargetsRange", "LightsRange", "CansRange" }.Select(r => Root(r).activeSelf));
 			scenes.ActivateShop();
@@ -294,15 +294,15 @@ public class RangeTests
 			}
 		});
 		SceneManager.LoadScene(0);
-		Engine.RunFrame(1f / 60);
+		Engine.RunFrame(Player.PlayerProgram.FrameTime);
 		// The panel on top is hidden by other means: its entry is passed over.
 		e.escapeCustomEvent.AddListener(() => custom += 10);
 		e.gameObject.SetActive(false);
 		for (int press = 1; press <= 2; press++)
 		{
 			Input.QueueKey(KeyCode.Escape);
-			Engine.RunFrame(1f / 60);
-			Engine.RunFrame(1f / 60);
+			Engine.RunFrame(Player.PlayerProgram.FrameTime);
+			Engine.RunFrame(Player.PlayerProgram.FrameTime);
 			Assert.Equal((1, press == 2), (custom, Engine.QuitRequested));
 		}
 		Engine.Reset();

@@ -29,8 +29,8 @@ public class UiHelperTests : IDisposable
 
 	static void Wait(float seconds)
 	{
-		for (int i = 0; i < Mathf.RoundToInt(seconds * 60); i++)
-			Engine.RunFrame(1f / 60);
+		for (int i = 0; i < Mathf.RoundToInt(seconds / Player.PlayerProgram.FrameTime); i++)
+			Engine.RunFrame(Player.PlayerProgram.FrameTime);
 	}
 
 	// Registers a scene built by `build` and loads it (Awake/OnEnable after the build, Start on the next frame).
@@ -38,7 +38,7 @@ public class UiHelperTests : IDisposable
 	{
 		SceneManager.RegisterScene(index, "s" + index, build);
 		SceneManager.LoadScene(index);
-		Wait(2f / 60);
+		Wait(2 * Player.PlayerProgram.FrameTime);
 	}
 
 	static GameObject Ui(string name, Transform parent, float w = 100, float h = 100)
@@ -198,7 +198,7 @@ public class UiHelperTests : IDisposable
 			if (shown.Count == 0 || shown[^1].Item1 != image.sprite.name)
 				shown.Add((image.sprite.name, 0));
 			shown[^1] = (shown[^1].Item1, shown[^1].Item2 + 1);
-			Wait(1f / 60);
+			Wait(Player.PlayerProgram.FrameTime);
 		}
 		// Frame i shows 0.1 * (i + 1) to 0.15 + 0.1 * i s; the last one stays through the 0.2 s fade.
 		Assert.Equal(new[] { "f0", "f1", "f2", "f0", "f1", "f2" }, shown.Select(x => x.Item1));
@@ -252,7 +252,7 @@ public class UiHelperTests : IDisposable
 		tex.isReadable = false;
 		Assert.False(hit(2));
 		Assert.Contains("Error: Mask texture not readable", log.ToString());
-		Wait(1f / 60);
+		Wait(Player.PlayerProgram.FrameTime);
 		Assert.Null(image.GetComponent<CustomShapeButton>());
 		Assert.True(hit(50));
 	}

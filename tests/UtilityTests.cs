@@ -27,7 +27,7 @@ public class UtilityTests
 		var sw = Stopwatch.StartNew();
 		while (!done() && sw.ElapsedMilliseconds < 5000)
 		{
-			Engine.RunFrame(1f / 60);
+			Engine.RunFrame(Player.PlayerProgram.FrameTime);
 			Thread.Sleep(5);
 		}
 		Assert.True(done());
@@ -171,11 +171,11 @@ public class UtilityTests
 		var kids = Enumerable.Range(0, 3).Select(i => new GameObject("c" + i)).ToList();
 		kids.ForEach(k => k.transform.SetParent(root.transform, false));
 		VLab.destroyAllChild(root.transform, kids[1]);
-		Engine.RunFrame(1f / 60);
+		Engine.RunFrame(Player.PlayerProgram.FrameTime);
 		Assert.Equal(1, root.transform.childCount);
 		Assert.Same(kids[1], root.transform.GetChild(0).gameObject);
 		VLab.destroyAllChild(root.transform);
-		Engine.RunFrame(1f / 60);
+		Engine.RunFrame(Player.PlayerProgram.FrameTime);
 		Assert.Equal(0, root.transform.childCount);
 	}
 
