@@ -35,10 +35,10 @@ public class VPool : MonoBehaviour
 
     public static VItem GetItem(string namePool, bool enable = true)
     {
-        var hasSoursePool = poolList.FirstOrDefault(x => x.name == namePool);
-        if (hasSoursePool == null) return null;
+        var sourcePool = poolList.FirstOrDefault(x => x.name == namePool);
+        if (sourcePool == null) return null;
 
-        var checkItem = hasSoursePool.items.FirstOrDefault(x => !x.isActive.Value);
+        var checkItem = sourcePool.items.FirstOrDefault(x => !x.isActive.Value);
 
         if (checkItem != null)
         {
@@ -49,8 +49,7 @@ public class VPool : MonoBehaviour
         }
         else
         {
-            var newItem = AddItem(hasSoursePool);
-            return newItem;
+            return AddItem(sourcePool);
         }
     }
 
