@@ -127,7 +127,7 @@ public class Setting : MonoBehaviour
         List<DataBase.ItemLock> ls = Setting.Instance.db.lockList.Where(x => x.nameObj == "camo").ToList();
         foreach (DataBase.ItemLock item in ls) {
         	for (int j = 0; j < 8; j++) {
-				ds.itemLockList.Add(new DataSave.ItemLock((j + item.nameObj + item.id).ToString(), true));
+				ds.itemLockList.Add(new DataSave.ItemLock(j + item.nameObj + item.id, true));
 			}
         }
 
